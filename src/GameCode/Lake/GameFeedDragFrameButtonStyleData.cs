@@ -1,0 +1,8 @@
+using RenreRia.GlobalCommon;
+
+public class GameFeedDragFrameButtonStyleData : GameUIDragButtonStyleData
+{
+	public GameFeedDragFrameButtonStyleData(string pItemSpriteName)
+		:base(pItemSpriteName){
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RenreRia.GlobalCommon
+{
+    public class TallenorStringHolder : ScriptableObject
+    {
+        public string[] content;
+    }
+}

@@ -1,0 +1,49 @@
+using RenreRia;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace RenreRia.GlobalCommon {
+	[AddComponentMenu("RenreRia/Global Common/UI/Sprite Button [Lock](String ID)")]
+	public class TallenorUILockSpriteButtonWithStringID : TallenorUISpriteButtonWithStringID {
+		public UISprite lockSprite;
+		
+		private bool mIsLocked;
+
+		public bool IsLocked {
+			get {
+				return mIsLocked;
+			}
+			set {
+				mIsLocked = value;
+				Target.color = mIsLocked ? Color.gray : Color.white;
+				if(LockSprite != null)
+					LockSprite.enabled = mIsLocked;
+			}
+		}
+
+        private UISprite LockSprite {
+			get {
+				if (lockSprite == null)
+				{
+					foreach (Transform tChild in transform)
+					{
+						lockSprite = tChild.GetComponentInChildren<UISprite>();
+						if (lockSprite != null) break;
+					}
+				}
+				return lockSprite;
+			}
+        }
+
+		public override bool Pressed {
+			get {
+				return base.Pressed;
+			}
+			set {
+				if (IsLocked && value) return;
+				base.Pressed = value;
+			}
+		}
+
+	}
+}
