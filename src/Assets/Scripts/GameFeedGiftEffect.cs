@@ -73,7 +73,7 @@ public class GameFeedGiftEffect : MonoBehaviour
 				mGrayBgObj.SetActive (showGrayBackground);
 			
 				if (playAudioEffect) {
-						GameGlobalDefs.PlayAudioSource (this.gameObject, "4.01");
+						GameGlobalDefs.PlayAudioSource (this.gameObject, "4.01", false);
 				}
 				UIPlaySound sound = this.GetComponent<UIPlaySound> ();
 				if (sound != null) {

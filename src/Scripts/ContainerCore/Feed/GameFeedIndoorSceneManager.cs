@@ -1239,7 +1239,7 @@ public class GameFeedIndoorSceneManager : GameFeedSceneManagerBase
         base.ShowFeedCategoryPanel();
     }
         
-    virtual protected void HideFeedCategoryPanel()
+    override protected void HideFeedCategoryPanel()
     {
         base.HideFeedCategoryPanel();
     }

@@ -80,7 +80,7 @@ public class GameHospitalWoundplastData : MonoBehaviour
 			transform.parent = targetDragParentTrans;
 			transform.localScale = onDragScale;
 			GetComponent<Collider> ().enabled = false;
-			selfChangeUIDepth.ChangeUIDepth ();
+			selfChangeUIDepth.ChangeUIDepth (true);
 			mHospitalController.SetCheckListButtonActive (false);
 			for (int i = 0; i < brotherWoundplastTrans.Length; i++) {
 				brotherWoundplastTrans [i].GetComponent<Collider> ().enabled = false;

@@ -251,7 +251,7 @@ public class GameHospitalXRayController : MonoBehaviour
 		}
 		
 		yield return new WaitForEndOfFrame ();
-		mHospitalController.StartSpliceBoneProgress ();
+		mHospitalController.StartSpliceBoneProgress (true);
 		
         yield return new WaitForEndOfFrame();
 		targetXRayMachineObj.SetActive (false);
@@ -291,7 +291,7 @@ public class GameHospitalXRayController : MonoBehaviour
 		}
 		mIsToolComplete = true;
 		mHospitalController.secondPageMessionFinishedNum += 1;
-		mHospitalController.SetCurMessionStep ();
+		mHospitalController.SetCurMessionStep (GameHospitalMessionType.None);
 		mHospitalController.GetMessionCompleteMessage (GameHospitalMessionType.XRayMession);
 	}
 

@@ -15,7 +15,7 @@ public class BannerAdsObject : MonoBehaviour
 
     public ObjectType m_objectType = ObjectType.SideObject;
     public bool m_openControl = true;
-    public AdsPosition m_adsPosition = AdsPosition.ADS_BOTTOM;
+    public AdsPosition m_adsPosition = AdsPosition.Bottom;
     public Vector2 m_bannerSize = Vector2.zero;
     public bool m_visble = false;
     public SelfDefLength m_selfDefLen;
@@ -108,7 +108,7 @@ public class BannerAdsObject : MonoBehaviour
         {
             changeY = m_selfDefLen.len;
         }
-        if (m_adsPosition == AdsPosition.ADS_BOTTOM)
+        if (m_adsPosition == AdsPosition.Bottom)
         {
             changeY *= -1;
         }
@@ -139,7 +139,7 @@ public class BannerAdsObject : MonoBehaviour
         {
             changeY = m_selfDefLen.len;
         }
-        if (m_adsPosition == AdsPosition.ADS_BOTTOM)
+        if (m_adsPosition == AdsPosition.Bottom)
         {
             changeY *= -1;
         }

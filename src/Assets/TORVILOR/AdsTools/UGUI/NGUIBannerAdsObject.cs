@@ -4,7 +4,7 @@ using static TorvilorCommon;
 public class NGUIBannerAdsObject : MonoBehaviour
 {
 
-    public AdsPosition m_adsPosition = AdsPosition.ADS_BOTTOM;
+    public AdsPosition m_adsPosition = AdsPosition.Bottom;
     public bool m_openControl = true;
     public Vector3 m_startPos = Vector3.zero;
     public float m_moveSpeed = 5f;
@@ -32,7 +32,7 @@ public class NGUIBannerAdsObject : MonoBehaviour
         }
         else
         {
-            if (m_adsPosition == AdsPosition.ADS_BOTTOM)
+            if (m_adsPosition == AdsPosition.Bottom)
             {
                 if (tempPos.y > m_startPos.y - m_bannerSize.y)
                 {

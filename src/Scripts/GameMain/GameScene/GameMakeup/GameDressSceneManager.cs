@@ -117,7 +117,7 @@ public class GameDressSceneManager : GameSceneManagerBase
     {
         base.InitBackground();
 
-        mBackground = GenerateBackgroundUiTexture(new Vector3(1.2f, 1, 1), resourceName: backgroundResourceName);
+        mBackground = GenerateBackgroundUiTexture(new Vector3(1.2f, 1, 1), pTextureResName: backgroundResourceName);
         mBackground.transform.localScale = new Vector3(1.2f, 1.0f, 1f);
         TallenorGlobalDefs.NormalizeUITextureUVRect(mBackground);
 
@@ -649,7 +649,7 @@ public class GameDressSceneManager : GameSceneManagerBase
             }
             else
             {
-                mDressAssetManager.DressStylePackCancelNewUnlockFlag(styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemData.StyleItemInfo.id);
+                mDressAssetManager.DressStylePackCancelNewUnlockFlag((TallenorDressStylePackInfo)styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemData.StyleItemInfo.id);
                 iconItem.IsNew = false;
                 mDressController.PrepareAddStyleItem(itemName, styleItemData);
             }
@@ -762,7 +762,7 @@ public class GameDressSceneManager : GameSceneManagerBase
             stepData.AddDressedSlotInfo(mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex - 1].DressedSlotInfo);
         }
 
-        List<string> subCategoryNames = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]).Values;
+        List<string> subCategoryNames = new List<string>(mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[mCurrDressUICategoryStepIndex]).Values);
         foreach (string subCategoryName in subCategoryNames)
         {
             TallenorUIDressCategoryData UICategoryData = mDressAssetManager.DressUICategoryData(subCategoryName);
@@ -907,7 +907,7 @@ public class GameDressSceneManager : GameSceneManagerBase
                     TallenorDressStyleItemInfo styleItemInfo = (iconItemData as TallenorDressStyleCategoryItemData).StyleItemInfo;
                     itemSpriteButton.Selected = mDressController.StyleItemIsDressed(iconItemData.itemInfo.name);
                     itemSpriteButton.Locked = mDressAssetManager.DressModelPackIsLocked(styleItemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(styleItemData.StyleItemInfo.modelItem);
-                    itemSpriteButton.IsNew = !itemSpriteButton.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked(styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemInfo.id);
+                    itemSpriteButton.IsNew = !itemSpriteButton.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemInfo.id);
                 }
                 else if (iconItemData is TallenorDressSkinCategoryItemData)
                 {
@@ -1070,7 +1070,7 @@ public class GameDressSceneManager : GameSceneManagerBase
         GameDressMainCategory[] mainCategoies = mData.DressCategoryStepOrders;
         for (int categoryIdx = 0; categoryIdx < mainCategoies.Length; categoryIdx++)
         {
-            List<string> subCategoryNames = mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[categoryIdx]).Values;
+            List<string> subCategoryNames = new List<string>(mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[categoryIdx]).Values);
             foreach (string subCategoryName in subCategoryNames)
             {
                 TallenorUIDressCategoryData UICategoryData = mDressAssetManager.DressUICategoryData(subCategoryName);

@@ -13,6 +13,7 @@ public enum GameHospitalMessionType
 	InjectionMession,				//注射杯任务标记
 	ThermometerMession,				//体温计任务标记
 	SprayMession,					//喷雾任务标记
+	XRayMession, MedicineMession, WoundplastMession, EchormeterMession,
 }
 		
 public class GameHospitalButtonController : MonoBehaviour
@@ -581,7 +582,7 @@ public class GameHospitalButtonController : MonoBehaviour
 			float tTargetValue=UnityEngine.Random.Range(0.6f,0.95f);
 			iTween.ValueTo(this.gameObject,iTween.Hash("from",0,"to",tTargetValue,"time",3.03f,"onupdate","ChangeThermometerSliderValue"));
 			yield return new WaitForSeconds(3.03f);
-			mHospitalController.PlayCurAnimation(GameCharacterAnimType.Hospital_CureIdle);
+			mHospitalController.PlayCurAnimation(GameCharacterAnimType.Hospital_CureIdle, WrapMode.Loop);
 			break;
 		case GameHospitalMessionType.ClipMession:
 			mHospitalController.firstPageMessionFinishedNum++;
@@ -591,7 +592,7 @@ public class GameHospitalButtonController : MonoBehaviour
 			break;
 		case GameHospitalMessionType.WashMession:
 			mHospitalController.firstPageMessionFinishedNum++;
-			mHospitalController.PlayCurAnimation(GameCharacterAnimType.Hospital_CureIdle);
+			mHospitalController.PlayCurAnimation(GameCharacterAnimType.Hospital_CureIdle, WrapMode.Loop);
 			break;
 		}
 		//对复原按钮排列

@@ -305,7 +305,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
 			mBackgroundController.CleanPreloadedImageBackground();
 		}
 		mBackgroundController.InitCameraBackground();
-		yield return StartCoroutine(mBackgroundController.SwitchCamera(2f, bCallOnSuccessActionIfSwitchedAtLeastOnce: true));
+		yield return StartCoroutine(mBackgroundController.SwitchCamera(2f, pIsForced: true));
 		if (mBackgroundController.CanSwitchCamera)
 		{
 			mCameraSwitchButton.gameObject.SetActive(true);
@@ -604,7 +604,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
 			mBackgroundController.SelectNextImage(bNext: false);
 			break;
 		case GameButtonId.Photo_ImageNext:
-			mBackgroundController.SelectNextImage();
+			mBackgroundController.SelectNextImage(true);
 			break;
 		case GameButtonId.Photo_CameraSwitch:
 			StartCoroutine(mBackgroundController.SwitchCamera(2f));
