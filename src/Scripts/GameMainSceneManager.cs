@@ -431,7 +431,6 @@ public class GameMainSceneManager : GameSceneManagerBase
 	{
 		get
 		{
-			mGameMainController.IsGameButtonClicked = true;
 			return base.AllowUITouch;
 		}
 	}
@@ -802,7 +801,7 @@ public class GameMainSceneManager : GameSceneManagerBase
 			
 			mInvitationUiObj.SetActive(false);
 			mPlayStatus = PlayStatus.Play;
-			StartCoroutine(mInvitationController.ShowInvitationObj());
+			StartCoroutine(mInvitationController.ShowInvitationObj(true));
 			mInvitationController.mIsInvitationShowing = false;
 		}
 		

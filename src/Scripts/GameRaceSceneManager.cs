@@ -410,8 +410,8 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		mDressController.UpdateStyleItems(true, true, true, true);
 		mDressController.StopCharacterIdleAnimation(true);
 
-		mCameraMoveTrans = GameObject.Find("camera_move_focus_001").transform;
-		mCameraFocusTrans = GameObject.Find("camera_move_path_001").transform;
+		mCameraMoveTrans = GameObject.Find("camera_move_path_001").transform;
+		mCameraFocusTrans = GameObject.Find("camera_move_focus_001").transform;
 		
 		mMainCamera.transform.position = mCameraMoveTrans.position;
 		mMainCamera.transform.LookAt(mCameraFocusTrans);
@@ -1084,6 +1084,9 @@ public class GameRaceSceneManager : GameSceneManagerBase
 		
 		
 		switch (pDragGesture.Phase) {
+		case ContinuousGesturePhase.Started:
+			IsDrag = false;
+			break;
 		case ContinuousGesturePhase.Updated:
 			
 			if(!IsDrag)
@@ -1094,7 +1097,7 @@ public class GameRaceSceneManager : GameSceneManagerBase
 				
 				float changeLong = Mathf.Sqrt(Mathf.Pow(changeX,2) + Mathf.Pow(changeY,2));
 				
-				if(changeLong > 0)
+				if(changeLong > mMinDragDis)
 				{
 					if(Mathf.Abs(changeX) - Mathf.Abs(changeY) > 0)
 					{

@@ -62,6 +62,7 @@ namespace TORVILOR
 			InitSubButton(m_downObj, true);
 
 			m_rightObj = UnityHelper.FindGameObjectByName(m_root, "Right");
+			InitSubButton(m_rightObj, false);
 
 			m_infoDialog = GameObject.FindObjectOfType<TorvilorInfoDialog>();
 		}

@@ -36,11 +36,16 @@ namespace UnityEngine
 		/// <summary>The folder holding src/Assets, found by walking up from this assembly's folder.</summary>
 		internal static string RepoSrcAssets()
 		{
-			string tmpDir = Path.GetDirectoryName(typeof(Application).Assembly.Location);
-			for (DirectoryInfo d = new DirectoryInfo(tmpDir); d != null; d = d.Parent)
+			// CodeBase: where the assembly was built, also when a test runner shadow-copies it elsewhere
+			string tmpDir = Path.GetDirectoryName(new Uri(typeof(Application).Assembly.CodeBase).LocalPath);
+			// Mono's shadow copy moves CodeBase too: the app base and the working folder are tried next
+			foreach (string tmpStart in new[] { tmpDir, AppDomain.CurrentDomain.BaseDirectory, Environment.CurrentDirectory })
 			{
-				string tmpCandidate = Path.Combine(Path.Combine(d.FullName, "src"), "Assets");
-				if (Directory.Exists(tmpCandidate)) return tmpCandidate;
+				for (DirectoryInfo d = new DirectoryInfo(tmpStart); d != null; d = d.Parent)
+				{
+					string tmpCandidate = Path.Combine(Path.Combine(d.FullName, "src"), "Assets");
+					if (Directory.Exists(tmpCandidate)) return tmpCandidate;
+				}
 			}
 			return Path.Combine(tmpDir, "Assets");
 		}

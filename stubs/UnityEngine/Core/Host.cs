@@ -80,8 +80,11 @@ namespace UnityEngine
 				RunInvokes();
 				sPhase = 3;
 				Coroutines.Resume(3);
+				// as in Unity, a behaviour made during Update or a coroutine starts before LateUpdate and the end of the frame
+				RunPendingStarts();
 				sPhase = 4;
 				RunPass("LateUpdate");
+				RunPass("OnGUI");
 				sPhase = 5;
 				Coroutines.Resume(5);
 				ProcessDestroys();
@@ -148,6 +151,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Screen.Reset();
+			WebCamTexture.hostDevices = null;
 			PlayerPrefs.Reload();
 		}
 
@@ -630,6 +634,8 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches)
 		{
 			Input.sTouches = touches ?? new Touch[0];
+			// as Unity simulates the mouse with touches: the mouse position follows the first finger
+			if (Input.sTouches.Length > 0) Input.sMousePosition = Input.sTouches[0].position;
 		}
 
 		/// <summary>The key is down for the next frame only (GetKeyDown then, GetKeyUp the frame after).</summary>

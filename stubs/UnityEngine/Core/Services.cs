@@ -126,7 +126,8 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return sTouches[index]; }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool touchSupported { get { return true; } }
-		public static Vector3 mousePosition { get { return sMousePosition; } }
+		/// <summary>The mouse; while a finger touches, the first touch (Unity simulates the mouse with touches).</summary>
+		public static Vector3 mousePosition { get { return sTouches.Length > 0 ? (Vector3)sTouches[0].position : sMousePosition; } }
 		public static Vector3 acceleration { get { return sAcceleration; } }
 		public static DeviceOrientation deviceOrientation { get { return sDeviceOrientation; } }
 

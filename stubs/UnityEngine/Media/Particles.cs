@@ -91,7 +91,16 @@ namespace UnityEngine
 					mEmitDebt += (tTo - tFrom) * emissionRate;
 					int tCount = (int)mEmitDebt;
 					mEmitDebt -= tCount;
+					int tFirst = tParticles.Count;
 					Emit(tCount);
+					// what the window emitted has lived since the window closed (a non-looping system queried late), as in Unity
+					for (int i = tParticles.Count - 1; i >= tFirst && mTime > tTo; i--)
+					{
+						Particle p = tParticles[i];
+						p.remainingLifetime -= mTime - tTo;
+						if (p.remainingLifetime <= 0f) tParticles.RemoveAt(i);
+						else tParticles[i] = p;
+					}
 				}
 				if (!loop && mTime >= startDelay + duration)
 				{

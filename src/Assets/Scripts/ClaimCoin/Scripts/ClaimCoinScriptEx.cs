@@ -108,7 +108,7 @@ public class ClaimCoinScriptEx : BasePanel
 
     void OnFreeRewardVideoClose(string getFreeLockKey, int rewarded)
     {
-        bool unlocked = WJUtils.IsGetFreeUnlocked(getFreeLockKey);
+        bool unlocked = rewarded == 1 && WJUtils.IsGetFreeUnlocked(getFreeLockKey);
         Debug.LogErrorFormat("current getfreeKey:{0} is UnLocked: {1}", getFreeLockKey, unlocked);
         if (OnVideoPlayed != null)
         {

@@ -840,7 +840,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
                 tempToValue = (float)hairMessionCompleteNum / (float)9;
                 brushProgressValue = tempToValue;
                 SetFinishedSpriteFillAmount(tempFromValue, tempToValue);
-                if(hairMessionCompleteNum == 9 && !pIsComplete) {
+                if(hairMessionCompleteNum == 5 && !pIsComplete) {
                     PlayShowerCompleteEffect();
                 }
                 break;
@@ -968,7 +968,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
                     TempColor.a += 0.15f;
                     TempColor.a = Mathf.Clamp(TempColor.a, 0f, 1f);
                     mWaterMaterial.color = TempColor;
-                    mTowelMaterial.color = TempColor;
+                    mTowelMaterial.color = new Color(mTowelMaterial.color.r, mTowelMaterial.color.g, mTowelMaterial.color.b, TempColor.a);
 
                     if(!shampooMessionCompleteStatus) {
                         return;

@@ -29,6 +29,7 @@ public class NGUIBannerAdsObject : MonoBehaviour
             {
                 tempPos.y += m_moveSpeed;
             }
+            if (Mathf.Abs(tempPos.y - m_startPos.y) <= 1.2f * m_moveSpeed) tempPos.y = m_startPos.y;
         }
         else
         {

@@ -14,6 +14,10 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton {
 		}
 		set {
 			mProductData = value;
+			gameObject.SetActive(mProductData != null);
+			if (mProductData == null) {
+				return;
+			}
 			contentData = (TallenorUISpriteButtonData)mProductData.UIData;
 
 			target.spriteName = contentData.normalSprite;

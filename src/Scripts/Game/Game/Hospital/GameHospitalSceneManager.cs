@@ -853,7 +853,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
 		messionTotalCompleteNum++;
 		mCureListData.ActiveCureStepFinishedObj(pCompleteMession);
 
-		Single targetValue = (Single)messionTotalCompleteNum / 8;
+		Single targetValue = (Single)messionTotalCompleteNum / 9;
 		mCureListData.SetCureProgressValue(targetValue);
 
 		if (pCompleteMession == GameHospitalMessionType.XRayMession)
@@ -870,7 +870,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
 		PlayEffectAudio(GameAudioClipType.Hospital_MessionCompletePersonAudio, false, true);
 
 		//处理翻滚任务工具的动画处理
-		if (messionTotalCompleteNum != 8)
+		if (messionTotalCompleteNum != 9)
 		{
 			if (firstPageMessionFinishedNum == 4)
 			{

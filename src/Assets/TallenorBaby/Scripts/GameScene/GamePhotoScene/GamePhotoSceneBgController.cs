@@ -342,7 +342,6 @@ class GamePhotoSceneBgController
 	
 	public void SelectNextImage(bool bNext) //for arrows
 	{
-		mImageBackgroundIsMoving = true;
 		mImageBackgroundScrollTotalTime = 2f;
 		mImageBackgroundScrolledTime = 0f;
 		
@@ -351,6 +350,7 @@ class GamePhotoSceneBgController
 		} else {
 			mImageBackgroundScrollTargetDistance -= mImageBackgroundSpacingX;
 		}
+		TallenorGlobalDefs.ShareGlobalHelper.StartCoroutine(AutoAlignImageBackground());
 	}
 	
 	public void InitCameraBackground()

@@ -30,8 +30,8 @@ namespace RenreRia.EmbeddedAdvertising
 		private TallenorAdIndexAppData mCurrAppData;
 		private Texture2D mCurrImage;
 		
-		private const string mRecordUpdateTimeKey = "tallenor_ad_update_time";
-		private const string mRecordUpdateVersionKey = "tallenor_ad_update_version";
+		private const string mRecordUpdateTimeKey = "tallenor_appshelf_update_time";
+		private const string mRecordUpdateVersionKey = "tallenor_appshelf_update_version";
 		private int mUpdateVersion;
 		
 		#region Unity MonoBehaviour functions.

@@ -1028,7 +1028,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 
                 GameFeedPopEffect _addStrengthEffect = _addStrengthObj.GetComponent<GameFeedPopEffect>();
                 _addStrengthEffect.popData = feedPopData;
-                _addStrengthEffect.popType = popType;
+                _addStrengthEffect.popType = (pDisappearTrans == mUIFeelingSliderTrans) ? FeedPopEffectType.FeelingEffect : popType;
                 _addStrengthEffect.popValue = _timePopValue;
                 _addStrengthEffect.uiPopTargetTrans = pDisappearTrans;
                 _addStrengthEffect.dropTargetPos = _popTargetData.pos;
