@@ -10,12 +10,11 @@ public class ShowerTests : GameTest
 	#region helpers
 
 	/// <summary>Starts the program, taps the spa building on the map and waits until the pony can be washed.</summary>
-	static GameShowerSceneManager Enter()
+	static void Enter()
 	{
 		PonyHost.Start();
 		Assert.True(PonyHost.EnterFromMap(GameSceneId.Shower));
 		PonyHost.Seconds(0.2f);
-		return GameShowerSceneManager.SharedShowerController;
 	}
 
 	static GameShowerCureListData List
@@ -62,7 +61,7 @@ public class ShowerTests : GameTest
 		PonyHost.Frames(1);
 	}
 
-	/// <summary>Picks the tool up and rubs it row by row over the pony until pDone holds (or pSeconds pass), then lets go.</summary>
+	/// <summary>Picks the tool up and rubs it row by row over the pony's flank until pDone holds (or pSeconds pass), then lets go.</summary>
 	static void Rub(ShowerToolType pType, Func<bool> pDone, float pSeconds)
 	{
 		Bounds tmpBody = GameObject.Find("Stooge").GetComponentInChildren<MeshCollider>().bounds;
@@ -71,12 +70,12 @@ public class ShowerTests : GameTest
 		Rect tmpArea = new Rect(tmpLow.x - 180f, tmpLow.y + 60f, 420f, tmpHigh.y - tmpLow.y - 40f);
 		Vector2 tmpPos = PonyHost.ScreenPosition(Tool(pType));
 		Finger(tmpPos, TouchPhase.Began);
-		for (int tmpRow = 0; !pDone() && tmpRow * 15 * PonyHost.FrameTime < pSeconds; tmpRow++)
+		for (int tmpRow = 0, tmpFrames = 0; !pDone() && tmpFrames * PonyHost.FrameTime < pSeconds; tmpRow++)
 		{
 			float tmpY = tmpArea.yMax - (tmpRow % 12) * tmpArea.height / 11f;
 			foreach (Vector2 tmpTarget in new[] { new Vector2(tmpPos.x, tmpY), new Vector2(tmpRow % 2 == 0 ? tmpArea.xMin : tmpArea.xMax, tmpY) })
 			{
-				while (tmpPos != tmpTarget && !pDone())
+				for (; tmpPos != tmpTarget && !pDone(); tmpFrames++)
 				{
 					tmpPos = Vector2.MoveTowards(tmpPos, tmpTarget, 28f);
 					Finger(tmpPos, TouchPhase.Moved);
@@ -135,10 +134,11 @@ public class ShowerTests : GameTest
 		Assert.Equal(0, Stuck(ShowerColliderType.LeafType));
 		Assert.Equal("12%", List.targetProgressLabel.text);
 
-		// out of order: the nozzle before the shampoo, the towel before the nozzle do nothing
+		// out of order: the nozzle before the shampoo, the towel before the nozzle do nothing; nor does a finished tool used again
 		Rub(ShowerToolType.Shower_MessionNozzle, () => false, 3f);
 		Wash(ShowerToolType.Shower_MessionShampoo);
 		Rub(ShowerToolType.Shower_MessionTowel, () => false, 3f);
+		Rub(ShowerToolType.Shower_MessionShampoo, () => false, 3f);
 		PonyHost.Seconds(0.5f);
 		Assert.False(Tick(ShowerToolType.Shower_MessionNozzle).activeSelf);
 		Assert.False(Tick(ShowerToolType.Shower_MessionTowel).activeSelf);
@@ -232,7 +232,7 @@ public class ShowerTests : GameTest
 			{
 				Vector3 tmpScreen = Camera.main.WorldToScreenPoint(tmpCandidate.transform.position);
 				RaycastHit tmpHit;
-				if (tmpScreen.x > 150f && tmpScreen.x < 800f && tmpScreen.y > 60f && tmpScreen.y < 650f
+				if (tmpScreen.x > 120f && tmpScreen.x < 800f && tmpScreen.y > 60f && tmpScreen.y < 650f
 					&& Physics.Raycast(Camera.main.ScreenPointToRay(tmpScreen), out tmpHit) && tmpHit.transform == tmpCandidate.transform)
 				{
 					tmpBubble = tmpCandidate.gameObject;
@@ -257,15 +257,25 @@ public class ShowerTests : GameTest
 		PonyHost.Seconds(1f);
 		GameObject tmpGetFree = GameObject.Find("Sprite_GetFree");
 		GameObject tmpPerfume = Tool(ShowerToolType.Shower_MessionPerfume);
-		Vector3 tmpHome = tmpPerfume.transform.position;
 		Assert.True(tmpGetFree.activeInHierarchy);
+		Func<bool> tmpPickedUp = () =>
+		{
+			Vector3 tmpHome = tmpPerfume.transform.position;
+			Finger(PonyHost.ScreenPosition(tmpPerfume), TouchPhase.Began);
+			Finger(new Vector2(800f, 400f), TouchPhase.Moved);
+			Finger(new Vector2(700f, 400f), TouchPhase.Moved);
+			Finger(new Vector2(600f, 400f), TouchPhase.Moved);
+			bool tmpMoved = tmpPerfume.transform.position != tmpHome;
+			Finger(new Vector2(600f, 400f), TouchPhase.Ended);
+			PonyHost.Seconds(0.5f);
+			return tmpMoved;
+		};
 
-		// refused by default: the cover stays and a drag of the tool takes the cover, not the tool
+		// refused by default: the cover stays, and a drag on the tool takes the cover, not the tool
 		PonyHost.Tap(tmpGetFree);
 		PonyHost.Frames(3);
 		Assert.True(tmpGetFree.activeSelf);
-		PonyHost.Drag(PonyHost.ScreenPosition(tmpPerfume), new Vector2(500f, 400f), 10);
-		Assert.Equal(tmpHome, tmpPerfume.transform.position);
+		Assert.False(tmpPickedUp());
 
 		// granted once a video is ready and watched
 		SdkStandIn.RewardVideoReady = true;
@@ -273,12 +283,7 @@ public class ShowerTests : GameTest
 		PonyHost.Frames(3);
 		Assert.Contains("PlayGetFreeRewardVideo(TallenorAdRewardVideo)", SdkStandIn.Calls);
 		Assert.False(tmpGetFree.activeSelf);
-		Finger(PonyHost.ScreenPosition(tmpPerfume), TouchPhase.Began);
-		Finger(new Vector2(800f, 400f), TouchPhase.Moved);
-		Finger(new Vector2(700f, 400f), TouchPhase.Moved);
-		Finger(new Vector2(600f, 400f), TouchPhase.Moved);
-		Assert.NotEqual(tmpHome, tmpPerfume.transform.position);
-		Finger(new Vector2(700f, 400f), TouchPhase.Ended);
+		Assert.True(tmpPickedUp());
 		NoExceptions();
 	}
 }

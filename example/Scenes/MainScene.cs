@@ -120,7 +120,8 @@ namespace PonyExample
 			tmpPony.AddComponent<AudioSource>().playOnAwake = false;
 			tmpPony.AddComponent<TallenorRoleIdleAnimationPlayer>();
 			PonyHost.NewChild(tmpCharacterRoot, "pony_shadow").AddComponent<TallenorSceneObjectShadow>();
-			PonyHost.NewChild(tmpPony, "pony_bone");
+			GameObject tmpBone = PonyHost.NewChild(tmpPony, "pony_bone");
+			foreach (string tmpName in new[] { "Horse001Pelvis", "Horse001Ribcage", "Horse001Scull" }) PonyHost.NewChild(tmpBone, tmpName);
 			GameObject tmpEffect = PonyHost.NewChild(tmpCharacterRoot, "Suit Effect");
 			tmpEffect.tag = "Scene_Character_ParticleEffect";
 			tmpEffect.AddComponent<ParticleSystem>().playOnAwake = false;

@@ -67,7 +67,8 @@ namespace PonyExample
 			GameObject tmpEmitter = new GameObject("BubbleEmitter");
 			GameBubbleEmitController tmpEmit = tmpEmitter.AddComponent<GameBubbleEmitController>();
 			tmpEmit.targetBubblePrefab = sBubblePrefab;
-			tmpEmit.targetCreatArea = new Vector4(-1.4f, -0.9f, 0.2f, 0.9f);
+			// bubbles rise from the floor beside the pony (left of it on the screen), not over the flank being washed
+			tmpEmit.targetCreatArea = new Vector4(-1.3f, -1.1f, 1.25f, 1.45f);
 
 			Particles(new GameObject("ShapooParticlePrefab"), true, true).transform.position = Vector3.down * 100f;
 			Particles(new GameObject("WaterEffectParent").AddChild("WaterShake"), false, false);
