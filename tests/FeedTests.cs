@@ -17,7 +17,7 @@ public class FeedTests : GameTest
 		int tmpCarrots = int.Parse(tmpCount.text);
 
 		DragOntoPony(GameFeedCategory.Carrot);
-		Assert.True(PonyHost.Until(() => GameObject.Find("home_carrot(Clone)") != null, 3f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.Find("home_carrot(Clone)") != null, 3f), Errors("food dropped"));
 		Assert.Equal((tmpCarrots - 1).ToString(), tmpCount.text);
 		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("eat_02"), 5f));
 
@@ -29,7 +29,7 @@ public class FeedTests : GameTest
 		PonyHost.Tap(tmpPop.GetComponentInChildren<UITexture>().gameObject);
 		PonyHost.Seconds(1f);
 		Assert.True(SliderValue("Feed_PowerSlider") > tmpPower, "power " + tmpPower + " -> " + SliderValue("Feed_PowerSlider"));
-		Assert.True(NoExceptions, Errors());
+		Assert.True(NoExceptions, Errors("exceptions"));
 
 		PonyHost.Restart();
 		PonyHost.Frames(2);
@@ -43,6 +43,7 @@ public class FeedTests : GameTest
 		GameFeedCategory tmpEmpty = Array.Find(new[] { GameFeedCategory.Grape, GameFeedCategory.Icecream, GameFeedCategory.Lolly }, c => CountLabel(c).text == "0");
 
 		// the ads stand-in refuses by default: nothing is added, nothing is eaten
+		// (an empty toy of the park, whose buttons show no count, opens the mini store instead: see the park's test)
 		DragOntoPony(tmpEmpty);
 		PonyHost.Seconds(2f);
 		Assert.Equal("0", CountLabel(tmpEmpty).text);
@@ -50,25 +51,25 @@ public class FeedTests : GameTest
 
 		SdkStandIn.RewardVideoReady = true;
 		DragOntoPony(tmpEmpty);
-		Assert.True(PonyHost.Until(() => CountLabel(tmpEmpty).text == "2", 3f), Errors());
+		Assert.True(PonyHost.Until(() => CountLabel(tmpEmpty).text == "2", 3f), Errors("reward"));
 		Assert.Contains(SdkStandIn.Calls, c => c.StartsWith("PlayGetFreeRewardVideo("));
 		Assert.Equal(2, GameData.SharedData.FeedRemainingCount(tmpEmpty));
-		Assert.True(NoExceptions, Errors());
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
 	public void TheGiftBoxOfTheFirstVisitGivesOneOrTwoOfAFood()
 	{
 		PonyHost.Start();
-		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedIndoor), Errors());
+		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedIndoor), Errors("enter"));
 		GameFeedCategory[] tmpFoods = { GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Icecream, GameFeedCategory.Lemon, GameFeedCategory.Lolly };
 		int[] tmpBefore = Array.ConvertAll(tmpFoods, c => int.Parse(CountLabel(c).text));
 		Assert.Equal("1", GiftCountLabel.text);
 
 		// the box drops by the pony and jumps until it is tapped
-		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null && GameObject.FindWithTag("FeedIndoor_Gift").GetComponent<Animation>().IsPlaying("indoor_box_003_01"), 10f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null && GameObject.FindWithTag("FeedIndoor_Gift").GetComponent<Animation>().IsPlaying("indoor_box_003_01"), 10f), Errors("gift box"));
 		PonyHost.Tap(GameObject.FindWithTag("FeedIndoor_Gift"));
-		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameFeedGiftEffect>() != null, 3f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameFeedGiftEffect>() != null, 3f), Errors("gift effect"));
 		Assert.Equal("0", GiftCountLabel.text);
 		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") == null, 10f));
 
@@ -76,7 +77,7 @@ public class FeedTests : GameTest
 		for (int i = 0; i < tmpFoods.Length; i++) tmpAdded[i] = int.Parse(CountLabel(tmpFoods[i]).text) - tmpBefore[i];
 		Assert.Equal(tmpFoods.Length - 1, Array.FindAll(tmpAdded, n => n == 0).Length);
 		Assert.Contains(Array.Find(tmpAdded, n => n != 0), new[] { 1, 2 });
-		Assert.True(NoExceptions, Errors());
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
@@ -87,7 +88,7 @@ public class FeedTests : GameTest
 		// a tap on the floor walks the pony there
 		Vector3 tmpSpot = new Vector3(-0.6f, 0f, 1f);
 		PonyHost.TapScreen(Camera.main.WorldToScreenPoint(tmpSpot));
-		Assert.True(PonyHost.Until(() => Vector3.Distance(PonyRoot.position, tmpSpot) < 0.05f, 5f), "pony at " + PonyRoot.position + "; " + Errors());
+		Assert.True(PonyHost.Until(() => Vector3.Distance(PonyRoot.position, tmpSpot) < 0.05f, 5f), "pony at " + PonyRoot.position + "; " + Errors("walk"));
 
 		// the toy on the floor and the cupboard answer taps
 		PonyHost.Tap(PonyHost.Find("toy_collider"));
@@ -102,14 +103,15 @@ public class FeedTests : GameTest
 		// stroking the pony for a while sends feeling pops
 		Vector3 tmpBody = Camera.main.WorldToScreenPoint(PonyRoot.position + new Vector3(0f, 1f, 0f));
 		StrokeFor(new Vector2(tmpBody.x, tmpBody.y), 4f);
-		Assert.True(PonyHost.Until(() => SliderValue("Feed_FeelingSlider") > 0, 20f), "feeling " + SliderValue("Feed_FeelingSlider") + " power " + SliderValue("Feed_PowerSlider") + " pops " + GameObject.FindObjectsOfType<GameFeedPopEffect>().Length + "; " + Errors());
+		Assert.True(PonyHost.Until(() => SliderValue("Feed_FeelingSlider") > 0, 20f), Errors("stroke"));
 
-		// the bed: the pony walks to it and sleeps
-		PonyHost.Seconds(2f);
+		// the bed, once the stroke mode has ended and the camera is back: the pony walks to it and sleeps
+		Assert.True(PonyHost.Until(() => !PonyHost.Find("StrokeArea").activeSelf, 5f));
+		PonyHost.Seconds(1.5f);
 		PonyHost.Tap(PonyHost.Find("indoor_bed_001"));
-		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("sleep_02"), 10f), Errors());
+		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("sleep_02"), 10f), Errors("sleep"));
 		Assert.True(Vector3.Distance(PonyRoot.position, PonyHost.Find("SleepOrigin").transform.position) < 0.05f);
-		Assert.True(NoExceptions, Errors());
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
@@ -117,49 +119,52 @@ public class FeedTests : GameTest
 	{
 		// the park first: the pony will remember it
 		PonyHost.Start();
-		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedOutdoor), Errors());
+		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedOutdoor), Errors("enter"));
 		PonyHost.Seconds(1f);
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Common_Next));
 		PonyHost.Seconds(0.5f);
 		PonyHost.Back();
-		Assert.True(PonyHost.Until(() => PonyHost.MainPlayStatus == "Play", 20f), Errors());
-		PonyHost.Tap(PonyHost.Building(GameSceneId.FeedIndoor));
-		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedIndoor), 20f), Errors());
+		Assert.True(PonyHost.Until(() => PonyHost.MainPlayStatus == "Play", 20f), Errors("map"));
+		// the roof of the house: the cover's Start button is left over the map on a return visit (GameMainSceneManager)
+		Bounds tmpHouse = PonyHost.Building(GameSceneId.FeedIndoor).GetComponent<Collider>().bounds;
+		PonyHost.TapScreen(Camera.main.WorldToScreenPoint(tmpHouse.center + new Vector3(0f, tmpHouse.extents.y * 0.9f, 0f)));
+		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedIndoor), 20f), Errors("home"));
 		OpenTheGift();
 
 		// a tired pony wishes to sleep; a tap on the bubble takes it to bed
-		Assert.True(PonyHost.Until(() => PromptCategory == "feed_kind_sleep", 10f), Errors());
+		Assert.True(PonyHost.Until(() => PromptCategory == "feed_kind_sleep", 10f), Errors("sleep wish"));
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Feed_Prompt));
-		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("sleep_02"), 10f), Errors());
+		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("sleep_02"), 10f), Errors("sleep"));
 
 		// rested, after a while it wishes a visit to the doctor or to the spa, and a tap takes it there
-		Assert.True(PonyHost.Until(() => PromptCategory == "feed_kind_wanttohospital" || PromptCategory == "feed_kind_wanttoshower", 60f), "prompt " + PromptCategory + "; " + Errors());
+		Assert.True(PonyHost.Until(() => PromptCategory == "feed_kind_wanttohospital" || PromptCategory == "feed_kind_wanttoshower", 60f), "prompt " + PromptCategory + "; " + Errors("wish"));
 		GameSceneId tmpWish = PromptCategory == "feed_kind_wanttohospital" ? GameSceneId.Hospital : GameSceneId.Shower;
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Feed_Prompt));
-		Assert.True(PonyHost.Until(() => PonyHost.Controller.CurrentSceneId == tmpWish, 5f), Errors());
-		Assert.True(NoExceptions, Errors());
+		Assert.True(PonyHost.Until(() => PonyHost.Controller.CurrentSceneId == tmpWish, 5f), Errors("wish scene"));
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
 	public void FullPowerShowsItsEffectAndTipThatLeadToTheRace()
 	{
 		EnterHome();
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < 4; i++)
 		{
 			DragOntoPony(GameFeedCategory.Grass);
-			Assert.True(PonyHost.Until(() => GameObject.Find("home_hay(Clone)") != null, 3f), Errors());
-			Assert.True(PonyHost.Until(() => GameObject.Find("home_hay(Clone)") == null, 10f), Errors());
+			Assert.True(PonyHost.Until(() => GameObject.Find("home_hay(Clone)") != null, 3f), Errors("grass"));
+			Assert.True(PonyHost.Until(() => GameObject.Find("home_hay(Clone)") == null, 10f), Errors("grass"));
 			PonyHost.Frames(2);
 		}
-		Assert.True(PonyHost.Until(() => SliderValue("Feed_PowerSlider") >= 99, 20f), "power " + SliderValue("Feed_PowerSlider"));
-		Assert.True(PonyHost.Until(() => PonyHost.Find("FullStrengthEffect(Clone)") != null, 3f), Errors());
+		Assert.Equal("99+", CountLabel(GameFeedCategory.Grass).text);
+		Assert.True(PonyHost.Until(() => SliderValue("Feed_PowerSlider") == 100, 20f), "power " + SliderValue("Feed_PowerSlider"));
+		Assert.True(PonyHost.Until(() => PonyHost.Find("FullStrengthEffect(Clone)") != null, 3f), Errors("full power effect"));
 		Assert.True(PonyHost.Find("Slider_Power").transform.Find("LightEffect").gameObject.activeSelf);
 
-		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GamePowerLessTipController>() != null, 5f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GamePowerLessTipController>() != null, 5f), Errors("tip"));
 		PonyHost.Seconds(0.6f);
 		PonyHost.Tap(ButtonUnder(GameObject.FindObjectOfType<GamePowerLessTipController>().gameObject, GameButtonId.Race_Continue));
-		Assert.True(PonyHost.Until(() => PonyHost.Controller.CurrentSceneId == GameSceneId.Race, 5f), Errors());
-		Assert.True(NoExceptions, Errors());
+		Assert.True(PonyHost.Until(() => PonyHost.Controller.CurrentSceneId == GameSceneId.Race, 5f), Errors("race"));
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
@@ -175,34 +180,26 @@ public class FeedTests : GameTest
 
 		// back on the map, the race building reads the power: too tired, the tip offers food instead
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Common_Map));
-		Assert.True(PonyHost.Until(() => PonyHost.MainPlayStatus == "Play", 20f), Errors());
+		Assert.True(PonyHost.Until(() => PonyHost.MainPlayStatus == "Play", 20f), Errors("map"));
 		PonyHost.Tap(PonyHost.Building(GameSceneId.Race));
-		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GamePowerLessTipController>() != null, 3f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GamePowerLessTipController>() != null, 3f), Errors("tip"));
 		PonyHost.Seconds(2f);
 		Assert.Equal(GameSceneId.Main, PonyHost.Controller.CurrentSceneId);
-		Assert.True(NoExceptions, Errors());
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	[Fact]
 	public void TheParkOpensFromTheInvitationWithItsFlyGiftNozzleAndPops()
 	{
-		// a park the data lock (the invitation is its trial): the first map visit grants one and the invitation shows
-		PonyHost.Start();
-		Assert.True(PonyHost.ToCover(), Errors());
-		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.FeedOutdoor }, false);
-		PonyHost.Tap(PonyHost.Button(GameButtonId.Main_Start));
-		Assert.True(PonyHost.Until(() => PonyHost.Controller.IsPowerLessTipShow, 10f));
-		PonyHost.Seconds(0.6f);
-		PonyHost.Tap(ButtonUnder(GameObject.FindObjectOfType<GamePowerLessTipController>().gameObject, GameButtonId.Race_Back));
-		GameObject tmpInvitation = PonyHost.Find("TextureInvitation");
-		Assert.True(PonyHost.Until(() => tmpInvitation.activeInHierarchy && PonyHost.MainPlayStatus == "None", 5f), Errors());
+		GameObject tmpInvitation = TheInvitationOfALockedPark();
+		Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
 		PonyHost.Tap(ButtonUnder(tmpInvitation, GameButtonId.Race_Continue));
-		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedOutdoor), 20f), Errors());
+		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedOutdoor), 20f), Errors("park"));
 		Assert.Equal(1, PonyHost.Controller.PlayedParkNum);
 		Assert.Null(GameObject.FindObjectOfType<GameSceneLockMask>());
 
 		// the fly gift popup greets the pony; OK closes it
-		Assert.True(PonyHost.Until(() => GameObject.Find("FlyGiftPopup(Clone)") != null, 2f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.Find("FlyGiftPopup(Clone)") != null, 2f), Errors("fly gift"));
 		PonyHost.Seconds(0.5f);
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Common_Next));
 		Assert.True(PonyHost.Until(() => GameObject.Find("FlyGiftPopup(Clone)") == null, 2f));
@@ -218,7 +215,7 @@ public class FeedTests : GameTest
 			PonyHost.Frames(1);
 		}
 		GameObject tmpNozzle = GameObject.Find("home_nozzle(Clone)");
-		Assert.True(tmpNozzle.GetComponentInChildren<ParticleSystem>().isPlaying, Errors());
+		Assert.True(tmpNozzle.GetComponentInChildren<ParticleSystem>().isPlaying, Errors("nozzle"));
 		Assert.True(PonyAnimation.IsPlaying("play_04"));
 		Assert.NotEmpty(GameObject.FindObjectsOfType<GameFeedPopEffect>());
 		Host.SetTouches(Finger(tmpAbove, TouchPhase.Ended));
@@ -230,14 +227,33 @@ public class FeedTests : GameTest
 		{
 			PonyHost.Tap(tmpPop.gameObject);
 		}
-		PonyHost.Seconds(1f);
+		PonyHost.Seconds(1.5f);
 		Assert.Empty(GameObject.FindObjectsOfType<GameFeedPopEffect>());
-		Assert.True(SliderValue("Feed_FeelingSlider") > 0, Errors());
+		Assert.True(SliderValue("Feed_FeelingSlider") > 0, Errors("pops"));
 
 		// an empty toy (the park shows no counts, so no get-free badge) opens the mini store
 		DragOntoPony(GameFeedCategory.Balloon);
-		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameMiniStoreManager>() != null, 3f), Errors());
-		Assert.True(NoExceptions, Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameMiniStoreManager>() != null, 3f), Errors("mini store"));
+		Assert.True(NoExceptions, Errors("exceptions"));
+	}
+
+	#endregion
+
+	#region rules
+
+	[Fact]
+	public void TheLockedParkStaysShutWhenNoTrialRemains()
+	{
+		GameObject tmpInvitation = TheInvitationOfALockedPark();
+		// nothing in the game uses a trial up: the test spends the day's one
+		GameData.SharedData.InvitationAddRemainingTimes(-1);
+
+		PonyHost.Tap(ButtonUnder(tmpInvitation, GameButtonId.Race_Continue));
+		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedOutdoor), 20f), Errors("park"));
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameSceneLockMask>() != null, 3f), Errors("lock mask"));
+		PonyHost.Seconds(2f);
+		Assert.NotNull(GameObject.FindObjectOfType<GameSceneLockMask>());
+		Assert.True(NoExceptions, Errors("exceptions"));
 	}
 
 	#endregion
@@ -248,9 +264,9 @@ public class FeedTests : GameTest
 	static void EnterHome()
 	{
 		PonyHost.Start();
-		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedIndoor), Errors());
-		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null, 10f), Errors());
-		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") == null, 30f), Errors());
+		Assert.True(PonyHost.EnterFromMap(GameSceneId.FeedIndoor), Errors("enter"));
+		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null, 10f), Errors("gift"));
+		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") == null, 30f), Errors("gift opened"));
 		PonyHost.Frames(2);
 	}
 
@@ -290,12 +306,28 @@ public class FeedTests : GameTest
 		get { return PonyHost.Button(GameButtonId.Feed_Gift).GetComponentInChildren<UILabel>(); }
 	}
 
+	/// <summary>A park locked by the data (the invitation is its trial; no channel's data locks it by default):
+	/// the first map visit shows the power-less tip (Later), then the invitation with the day's trial.</summary>
+	static GameObject TheInvitationOfALockedPark()
+	{
+		PonyHost.Start();
+		Assert.True(PonyHost.ToCover(), Errors("cover"));
+		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.FeedOutdoor }, false);
+		PonyHost.Tap(PonyHost.Button(GameButtonId.Main_Start));
+		Assert.True(PonyHost.Until(() => PonyHost.Controller.IsPowerLessTipShow, 10f), Errors("tip"));
+		PonyHost.Seconds(0.6f);
+		PonyHost.Tap(ButtonUnder(GameObject.FindObjectOfType<GamePowerLessTipController>().gameObject, GameButtonId.Race_Back));
+		GameObject tmpInvitation = PonyHost.Find("TextureInvitation");
+		Assert.True(PonyHost.Until(() => tmpInvitation.activeInHierarchy && PonyHost.MainPlayStatus == "None", 5f), Errors("invitation"));
+		return tmpInvitation;
+	}
+
 	/// <summary>Waits for the gift box of the first visit to jump, taps it and waits until it has gone.</summary>
 	static void OpenTheGift()
 	{
-		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null && GameObject.FindWithTag("FeedIndoor_Gift").GetComponent<Animation>().IsPlaying("indoor_box_003_01"), 10f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") != null && GameObject.FindWithTag("FeedIndoor_Gift").GetComponent<Animation>().IsPlaying("indoor_box_003_01"), 10f), Errors("gift box"));
 		PonyHost.Tap(GameObject.FindWithTag("FeedIndoor_Gift"));
-		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") == null, 10f), Errors());
+		Assert.True(PonyHost.Until(() => GameObject.FindWithTag("FeedIndoor_Gift") == null, 10f), Errors("gift opened"));
 	}
 
 	/// <summary>The sprite of the wish in the thought bubble, or null when there is no bubble.</summary>
@@ -349,7 +381,7 @@ public class FeedTests : GameTest
 	}
 
 	/// <summary>The scene and the errors logged so far, each once, first lines only.</summary>
-	static string Errors()
+	static string Errors(string pWhere = "")
 	{
 		List<string> tmpSeen = new List<string>();
 		foreach (string tmpError in Host.Errors)
@@ -359,7 +391,7 @@ public class FeedTests : GameTest
 			if (!tmpSeen.Contains(tmpShort)) tmpSeen.Add(tmpShort);
 		}
 		GameMainController tmpController = GameMainController.SharedController;
-		return "scene " + (tmpController != null ? tmpController.CurrentSceneId.ToString() : "-") + "; errors:\n" + string.Join("\n", tmpSeen);
+		return pWhere + ": scene " + (tmpController != null ? tmpController.CurrentSceneId.ToString() : "-") + "; errors:\n" + string.Join("\n", tmpSeen);
 	}
 
 	#endregion

@@ -222,14 +222,6 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase
 		return CurrentIsInteractionType(FeedInteractType.Idle);
 	}
 
-	protected override bool AllowClickPrompt
-	{
-		get
-		{
-			return CurrentIsInteractionType(FeedInteractType.Idle) && base.AllowClickPrompt;
-		}
-	}
-
 	protected override void StartFeedInteraction(GameFeedCategory pCategory, bool pFromDrag = false)
 	{
 		FeedInteractType tmpInteractType = FeedInteractType.None;
