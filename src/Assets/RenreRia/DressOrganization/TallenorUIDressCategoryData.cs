@@ -32,24 +32,8 @@ namespace RenreRia.DressOrganization
         {
             get
             {
-                List<TallenorDressCategoryItemPackData> packDatas = this.CategoryItemPackDatas;
-                if (packDatas == null)
-                {
-                    return false;
-                }
                 TallenorDressAssetManager assetManager = TallenorDressAssetManager.SharedManager;
-                foreach (TallenorDressCategoryItemPackData packData in packDatas)
-                {
-                    foreach (TallenorDressIconCategoryItemData itemData in packData.ItemDatas.Values)
-                    {
-                        TallenorDressStyleCategoryItemData styleItemData = itemData as TallenorDressStyleCategoryItemData;
-                        if (styleItemData == null || !assetManager.DressModelPackIsHidden(styleItemData.StyleItemInfo.modelPack))
-                        {
-                            return true;
-                        }
-                    }
-                }
-                return false;
+                return AnyItem(styleItemData => styleItemData == null || !assetManager.DressModelPackIsHidden(styleItemData.StyleItemInfo.modelPack));
             }
         }
 
@@ -60,33 +44,40 @@ namespace RenreRia.DressOrganization
         {
             get
             {
-                List<TallenorDressCategoryItemPackData> packDatas = this.CategoryItemPackDatas;
-                if (packDatas == null)
-                {
-                    return false;
-                }
                 TallenorDressAssetManager assetManager = TallenorDressAssetManager.SharedManager;
-                foreach (TallenorDressCategoryItemPackData packData in packDatas)
+                return AnyItem(styleItemData =>
                 {
-                    foreach (TallenorDressIconCategoryItemData itemData in packData.ItemDatas.Values)
-                    {
-                        TallenorDressStyleCategoryItemData styleItemData = itemData as TallenorDressStyleCategoryItemData;
-                        if (styleItemData == null || styleItemData.linkedIconPackBundleData == null)
-                        {
-                            continue;
-                        }
-                        TallenorDressStylePackInfo stylePackInfo = styleItemData.linkedIconPackBundleData.IconPackInfo as TallenorDressStylePackInfo;
-                        if (stylePackInfo != null
-                            && (!assetManager.DressModelPackIsLocked(styleItemData.StyleItemInfo.modelPack)
-                                || TallenorDressController.SharedController.DressItemIsRewardUnlocked(styleItemData.StyleItemInfo.modelItem))
-                            && assetManager.DressStylePackIsItemNewUnlocked(stylePackInfo, styleItemData.StyleItemInfo.id))
-                        {
-                            return true;
-                        }
-                    }
-                }
+                    TallenorDressStylePackInfo stylePackInfo = styleItemData == null || styleItemData.linkedIconPackBundleData == null
+                        ? null : styleItemData.linkedIconPackBundleData.IconPackInfo as TallenorDressStylePackInfo;
+                    return stylePackInfo != null
+                        && (!assetManager.DressModelPackIsLocked(styleItemData.StyleItemInfo.modelPack)
+                            || TallenorDressController.SharedController.DressItemIsRewardUnlocked(styleItemData.StyleItemInfo.modelItem))
+                        && assetManager.DressStylePackIsItemNewUnlocked(stylePackInfo, styleItemData.StyleItemInfo.id);
+                });
+            }
+        }
+
+        /// <summary>
+        /// True when one item of the tab (given as style item data, null for other items) matches.
+        /// </summary>
+        private bool AnyItem(System.Predicate<TallenorDressStyleCategoryItemData> pMatch)
+        {
+            List<TallenorDressCategoryItemPackData> packDatas = this.CategoryItemPackDatas;
+            if (packDatas == null)
+            {
                 return false;
             }
+            foreach (TallenorDressCategoryItemPackData packData in packDatas)
+            {
+                foreach (TallenorDressIconCategoryItemData itemData in packData.ItemDatas.Values)
+                {
+                    if (pMatch(itemData as TallenorDressStyleCategoryItemData))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
     }
 
