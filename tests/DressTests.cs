@@ -94,6 +94,13 @@ public class DressTests : GameTest
 		return new Vector2(tmpScreen.x, tmpScreen.y);
 	}
 
+	/// <summary>A model's height on the screen.</summary>
+	static float ScreenHeight(Renderer pModel)
+	{
+		Bounds tmpBounds = pModel.bounds;
+		return OnScreen(tmpBounds.center + Vector3.up * tmpBounds.extents.y).y - OnScreen(tmpBounds.center - Vector3.up * tmpBounds.extents.y).y;
+	}
+
 	/// <summary>A mouse click on an OnGUI button of TestMakeupController (GUI space: y from the top).</summary>
 	static void ClickGui(float pX, float pY)
 	{
@@ -215,17 +222,22 @@ public class DressTests : GameTest
 		PonyHost.Drag(new Vector2(400f, 300f), new Vector2(600f, 300f), 10);
 		Assert.InRange(Mathf.DeltaAngle(tmpYaw, Pony.localEulerAngles.y), -100f, -80f);
 
-		Transform tmpContent = GameObject.FindWithTag("Scene_Content_Root").transform;
+		// the pinch and the pan change what shows: the dressed hair's height and place on the screen
+		SkinnedMeshRenderer tmpHairModel = Worn("asset_" + tmpHair);
+		float tmpFocused = ScreenHeight(tmpHairModel);
 		float tmpMax = GameMainController.SharedController.SceneContentScaleMaxRatio;
 		PonyHost.Pinch(new Vector2(512f, 384f), 100f, 130f, 10);
-		Assert.InRange(tmpContent.localScale.x, 1.01f, tmpMax - 0.01f);
+		float tmpPinched = ScreenHeight(tmpHairModel);
+		Assert.InRange(tmpPinched, tmpFocused * 1.05f, tmpFocused * tmpMax);
 		PonyHost.Pinch(new Vector2(512f, 384f), 60f, 380f, 20);
-		Assert.Equal(tmpMax, tmpContent.localScale.x, 3);
-		float tmpY = tmpContent.position.y;
+		float tmpZoomed = ScreenHeight(tmpHairModel);
+		Assert.True(tmpZoomed > tmpPinched * 1.05f, tmpPinched + " -> " + tmpZoomed);
+		float tmpY = OnScreen(tmpHairModel.bounds.center).y;
 		PonyHost.Drag(new Vector2(500f, 300f), new Vector2(500f, 360f), 10);
-		Assert.NotEqual(tmpY, tmpContent.position.y);
+		Assert.True(OnScreen(tmpHairModel.bounds.center).y - tmpY > 20f, tmpY + " -> " + OnScreen(tmpHairModel.bounds.center).y);
+		// pinched back to the content's own scale: the height of the full zoom over its ratio
 		PonyHost.Pinch(new Vector2(512f, 384f), 380f, 60f, 20);
-		Assert.Equal(1f, tmpContent.localScale.x, 3);
+		Assert.InRange(ScreenHeight(tmpHairModel), tmpZoomed / tmpMax * 0.9f, tmpZoomed / tmpMax * 1.1f);
 
 		PonyHost.Tap(PonyHost.Button(GameButtonId.Common_Next));
 		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.Main), 20f));

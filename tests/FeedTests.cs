@@ -125,9 +125,13 @@ public class FeedTests : GameTest
 		PonyHost.Seconds(0.5f);
 		PonyHost.Back();
 		Assert.True(PonyHost.Until(() => PonyHost.MainPlayStatus == "Play", 20f), Errors("map"));
-		// the roof of the house: the cover's Start button is left over the map on a return visit (GameMainSceneManager)
-		Bounds tmpHouse = PonyHost.Building(GameSceneId.FeedIndoor).GetComponent<Collider>().bounds;
-		PonyHost.TapScreen(Camera.main.WorldToScreenPoint(tmpHouse.center + new Vector3(0f, tmpHouse.extents.y * 0.9f, 0f)));
+		// the house lies where the cover's Start button stood: on a return visit Start is hidden with the cover, and the tap enters the house
+		Vector2 tmpHouse = PonyHost.ScreenPosition(PonyHost.Building(GameSceneId.FeedIndoor));
+		GameObject tmpStart = PonyHost.Find("Button_Start");
+		Bounds tmpStartBounds = tmpStart.GetComponent<Collider>().bounds;
+		Vector3 tmpMin = PonyHost.CameraFor(tmpStart).WorldToScreenPoint(tmpStartBounds.min), tmpMax = PonyHost.CameraFor(tmpStart).WorldToScreenPoint(tmpStartBounds.max);
+		Assert.True(tmpHouse.x > tmpMin.x && tmpHouse.x < tmpMax.x && tmpHouse.y > tmpMin.y && tmpHouse.y < tmpMax.y, tmpHouse + " " + tmpMin + " " + tmpMax);
+		PonyHost.TapScreen(tmpHouse);
 		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedIndoor), 20f), Errors("home"));
 		OpenTheGift();
 

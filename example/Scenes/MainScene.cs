@@ -74,7 +74,7 @@ namespace PonyExample
 			new GameObject("GameStrengthController").AddComponent<GameStrengthController>();
 			new GameObject("PonyHost.DeferredStatics").AddComponent<PonyHost.DeferredStatics>();
 
-			// the 3D scene: main camera, content, background and the pony
+			// the 3D scene: main camera, and the content root holding the background and the pony
 			GameObject tmpSceneRoot = new GameObject("Scene Root");
 			tmpSceneRoot.tag = "Scene_Root";
 			GameObject tmpMainCamera = PonyHost.NewChild(tmpSceneRoot, "Main Camera");
@@ -92,8 +92,9 @@ namespace PonyExample
 			tmpWall.transform.localPosition = new Vector3(0f, 0f, 0.05f);
 			tmpWall.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.01f);
 
-			PonyHost.NewChild(tmpSceneRoot, "Scene Content Root").tag = "Scene_Content_Root";
-			GameObject tmpBackground = PonyHost.NewChild(tmpSceneRoot, "Scene Background Root");
+			GameObject tmpContent = PonyHost.NewChild(tmpSceneRoot, "Scene Content Root");
+			tmpContent.tag = "Scene_Content_Root";
+			GameObject tmpBackground = PonyHost.NewChild(tmpContent, "Scene Background Root");
 			tmpBackground.tag = "Scene_Background_Root";
 			tmpBackground.transform.localPosition = new Vector3(0f, 0f, -3f);
 			BoxCollider tmpBackgroundCollider = tmpBackground.AddComponent<BoxCollider>();
@@ -101,7 +102,7 @@ namespace PonyExample
 			tmpBackgroundCollider.enabled = false;
 
 			// the pony: root (collider, auto yaw) -> parent -> character (animations, idle player) with its bone and ground shadow
-			GameObject tmpCharacterRoot = PonyHost.NewChild(tmpSceneRoot, "Scene Character Root");
+			GameObject tmpCharacterRoot = PonyHost.NewChild(tmpContent, "Scene Character Root");
 			tmpCharacterRoot.tag = "Scene_Character_Root";
 			CapsuleCollider tmpPonyCollider = tmpCharacterRoot.AddComponent<CapsuleCollider>();
 			tmpPonyCollider.center = new Vector3(0f, 0.15f, 0f);
@@ -204,16 +205,16 @@ namespace PonyExample
 			tmpMusic.isOn = true;
 			UiWidget(tmpMusic.gameObject, new Vector3(450f, 300f, 0f), 90, 90, 10);
 
-			Button(tmpUi, "Button_Start", GameButtonId.Main_Start, new Vector3(0f, -200f, 0f), 240, 120).AddComponent<TallenorUITransitionPlayer>();
+			// the cover's centre: Start and the title, hidden with it on a return to the map
+			GameObject tmpCenter = PonyHost.NewChild(tmpUi, "PlayUICenter");
+			tmpCenter.AddComponent<UIPanel>();
+			Button(tmpCenter, "Button_Start", GameButtonId.Main_Start, new Vector3(0f, -200f, 0f), 240, 120).AddComponent<TallenorUITransitionPlayer>();
+			GameObject tmpTitle = PonyHost.NewChild(tmpCenter, "Sprite (main_name)");
+			tmpTitle.transform.localPosition = new Vector3(0f, 150f, 0f);
+			tmpTitle.AddComponent<UISprite>().spriteName = "main_name";
 			Button(tmpUi, "Button_ForParents", GameButtonId.Main_ForParents, new Vector3(-100f, -320f, 0f), 80, 60);
 			Button(tmpUi, "Button_TermsOfUse", GameButtonId.Main_TermsOfuse, new Vector3(100f, -320f, 0f), 80, 60);
 			Button(tmpUi, "Button_Contact", GameButtonId.Main_Facebook, new Vector3(-450f, -300f, 0f), 80, 80);
-
-			GameObject tmpTitle = PonyHost.NewChild(tmpUi, "Sprite (main_name)");
-			tmpTitle.transform.localPosition = new Vector3(0f, 150f, 0f);
-			tmpTitle.AddComponent<UISprite>().spriteName = "main_name";
-			GameObject tmpCenter = PonyHost.NewChild(tmpUi, "PlayUICenter");
-			tmpCenter.AddComponent<UIPanel>();
 
 			// the invitation popup (the FeedOutdoor trial): its parent scales in and out
 			GameObject tmpInvitation = PonyHost.NewChild(tmpUi, "Invitation");
