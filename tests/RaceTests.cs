@@ -303,6 +303,32 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
+	public void TheSecondRivalAcrossTheLineDoesNotCheer()
+	{
+		EnterRace(true);
+		Random.InitState(22);
+		UntilRunning();
+
+		// the pony runs into the left lane's vine and comes in last; the rivals cross the line a second apart
+		UntilPast(RaceScene.LeftVineAt - 12f);
+		Swipe(-200f, 0f);
+		Transform[] tmpRivals = { Ui("AI_Character_0").transform, Ui("AI_Character_1").transform };
+		float tmpLineZ = RaceScene.Middle(RaceScene.EndLineAt).z;
+		int tmpFirst = -1;
+		Assert.True(PonyHost.Until(() => (tmpFirst = System.Array.FindIndex(tmpRivals, t => t.position.z < tmpLineZ + 5f)) >= 0, 40f));
+		Transform tmpSecond = tmpRivals[1 - tmpFirst];
+		Assert.True(tmpSecond.position.z > tmpLineZ + 20f);
+
+		// the second stops further down the track than the first; only the first cheers
+		bool[] tmpCheered = new bool[2];
+		PonyHost.Until(() => { for (int i = 0; i < 2; i++) tmpCheered[i] |= tmpRivals[i].GetComponent<Animation>().IsPlaying("dress_04"); return false; }, 8f);
+		Assert.True(tmpSecond.position.z < tmpRivals[tmpFirst].position.z);
+		Assert.True(tmpCheered[tmpFirst]);
+		Assert.False(tmpCheered[1 - tmpFirst]);
+		Assert.Empty(PonyHost.Exceptions());
+	}
+
+	[Fact]
 	public void PauseMenuContinuesRestartsAndGoesBack()
 	{
 		EnterRace(true);

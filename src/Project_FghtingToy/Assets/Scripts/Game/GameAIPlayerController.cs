@@ -508,10 +508,19 @@ public class GameAIPlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Past the end line: slow down, stop, then cheer or sulk by rank.
+	/// Past the end line: slow down, stop, then cheer or sulk by the place it crossed in
+	/// (behind the pony when the pony is further down the track, and behind each rival already over the line).
 	/// </summary>
 	private IEnumerator FinishProgress()
 	{
+		int tmpPlace = Vector3.Dot(GameObject.FindWithTag("Player").transform.position - transform.position, mAiRootTrans.forward) > 0 ? 1 : 0;
+		foreach(GameAIPlayerController t in FindObjectsOfType<GameAIPlayerController>())
+		{
+			if(t != this && t.mIsFinished)
+			{
+				tmpPlace++;
+			}
+		}
 		mIsLimitSpeed = false;
 		mTempSpeed = 0;
 		while(mSpeedValue > 0.6f)
@@ -524,7 +533,7 @@ public class GameAIPlayerController : MonoBehaviour
 		{
 			yield break;
 		}
-		if(mRankingvalue == 0)
+		if(tmpPlace == 0)
 		{
 			mAnimController.PlayCharacterAnimsQueue(GameCharacterAnimType.Race_Win, GameCharacterAnimType.Race_WinLoop, true, AnimListPlayMode.OneByOneCycle);
 		}
