@@ -159,12 +159,13 @@ namespace PonyExample
 			return tmpBest;
 		}
 
-		/// <summary>The object's position on the screen (its collider's centre when it has one).</summary>
+		/// <summary>The object's position on the screen (its collider's centre when it has one), through its canvas's camera for a uGUI object.</summary>
 		public static Vector2 ScreenPosition(GameObject pObj)
 		{
 			Collider tmpCollider = pObj.GetComponent<Collider>();
 			Vector3 tmpWorld = tmpCollider != null ? tmpCollider.bounds.center : pObj.transform.position;
-			Vector3 tmpScreen = CameraFor(pObj).WorldToScreenPoint(tmpWorld);
+			Canvas tmpCanvas = pObj.GetComponentInParent<Canvas>();
+			Vector3 tmpScreen = (tmpCanvas != null ? tmpCanvas.worldCamera : CameraFor(pObj)).WorldToScreenPoint(tmpWorld);
 			return new Vector2(tmpScreen.x, tmpScreen.y);
 		}
 

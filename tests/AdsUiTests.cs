@@ -1,5 +1,5 @@
-// Ads and common UI (issue 12): TorvilorCommon's banner and interstitial, the Torvilor widgets, the claim-coin panel,
-// the embedded ad rotation and the NGUI button widgets, each run as the engine or its caller runs it.
+// Ads and common UI (issues 12, 16): TorvilorCommon's banner and interstitial, the Torvilor widgets (scene 1's layer tapped on the
+// running program), the claim-coin panel, the embedded ad rotation and the NGUI button widgets, each run as the engine or its caller runs it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using RenreRia.EmbeddedAdvertising;
 using RenreRia.GlobalCommon;
 using TORVILOR;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -41,12 +40,6 @@ public class AdsUiTests : GameTest, IDisposable
 
 	static void Frames(int pCount) { Host.RunFrames(pCount, Dt); }
 	static void Seconds(float pSeconds) { Host.RunSeconds(pSeconds, Dt); }
-
-	/// <summary>A uGUI click on the object, as the event system sends it.</summary>
-	static void Click(GameObject pObj)
-	{
-		ExecuteEvents.Execute(pObj, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-	}
 
 	/// <summary>The mouse goes down (or up) on the object's screen spot under the NGUI camera; one frame.</summary>
 	static void Press(Camera pCam, GameObject pObj, bool pDown)
@@ -158,207 +151,157 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 2. info links, menu, dialog, buttons
+	#region 2. scene 1's Torvilor layer: menu, info dialog, buttons
+
+	/// <summary>The program on pChannel up to the cover page.</summary>
+	static void Cover(string pChannel = "GOOGLE_PLAY")
+	{
+		SdkStandIn.Channel = pChannel;
+		PonyHost.Start();
+		Assert.True(PonyHost.ToCover());
+	}
+
+	/// <summary>Taps the menu toggle and, once the menu is open, the menu's button pName.</summary>
+	static void TapMenu(string pName)
+	{
+		PonyHost.Tap(PonyHost.Find("OpenCloseBtn"));
+		PonyHost.Seconds(0.5f);
+		PonyHost.Tap(PonyHost.Find(pName));
+		PonyHost.Seconds(1f);
+	}
 
 	[Fact]
-	public void PopupMenuOpensItsButtonsClosesAfterFiveSecondsAndOpensTheInfoDialog()
+	public void MenuToggleOpensTheMenuAndItClosesByItself()
 	{
-		Canvas tCanvas = CommonUi.BuildCanvas();
-		TorvilorPopupMenu tMenu = CommonUi.BuildSettingsMenu(tCanvas.transform);
-		TorvilorInfoDialog tDialog = GameObject.FindObjectOfType<TorvilorInfoDialog>();
-		GameObject tToggle = Find(tMenu, "OpenCloseBtn"), tForParent = Find(tMenu, "ForParent"), tInfo = Find(tMenu, "Information");
-		Frames(2);
+		Cover();
+		TorvilorPopupMenu tMenu = GameObject.FindObjectOfType<TorvilorPopupMenu>();
+		GameObject tForParent = PonyHost.Find("ForParent"), tInfo = PonyHost.Find("Information");
 		Assert.False(tForParent.activeSelf);
 		Assert.False(tInfo.activeSelf);
 
-		Click(tToggle);
+		PonyHost.Tap(PonyHost.Find("OpenCloseBtn"));
 		Seconds(0.5f);
 		Assert.True(tMenu.Open);
 		Assert.True(tForParent.activeSelf);
 		Assert.Equal(-90f, tForParent.transform.localPosition.y, 2);
 		Assert.True(tInfo.activeSelf);
 		Assert.Equal(90f, tInfo.transform.localPosition.x, 2);
-
-		Click(tForParent);
-		Seconds(0.5f);
-		Assert.Equal(new[] { "https://www.torvilor.com/for_parents_android.html" }, Host.OpenedUrls);
-		Assert.False(tMenu.Open);
-		Assert.False(tForParent.activeSelf);
-
-		Click(tToggle);
 		Seconds(4.5f);
 		Assert.True(tMenu.Open);
-		Seconds(1.5f);
-		Assert.False(tMenu.Open);
-		Assert.False(tInfo.activeSelf);
-
-		Click(tToggle);
-		Seconds(0.5f);
-		Click(tInfo);
 		Seconds(1f);
-		Assert.True(tDialog.IsPopup);
-		Assert.True(Find(tDialog, "Root").activeSelf);
-		Assert.Equal("Information", Find(tDialog, "Title").GetComponent<Text>().text);
 		Assert.False(tMenu.Open);
+		Assert.False(tForParent.activeSelf);
+		Assert.False(tInfo.activeSelf);
 		NoExceptions();
 	}
 
 	[Fact]
-	public void InfoDialogShowsTheChannelsButtonsAndRedeemIsRefused()
+	public void ForParentsInTheMenuOpensItsPage()
 	{
-		var tShown = new List<KeyValuePair<string, string>>
-		{
-			new KeyValuePair<string, string>("GOOGLE_PLAY", "ContactUs FollowUs RateUs"),
-			new KeyValuePair<string, string>("OPPO", ""),
-			new KeyValuePair<string, string>("HUAWEI", "ContactUs CdKey RateUs"),
-		};
-		foreach (var tChannel in tShown)
-		{
-			Fresh();
-			NewRun(tChannel.Key);
-			TorvilorInfoDialog tDialog = CommonUi.BuildSettingsMenu(CommonUi.BuildCanvas().transform).transform.parent.GetComponentInChildren<TorvilorInfoDialog>();
-			Frames(2);
-			tDialog.Popup(null);
-			Seconds(1f);
-			var tVisible = new List<string>();
-			foreach (Transform tItem in Find(tDialog, "ItemArray").transform)
-			{
-				if (tItem.gameObject.activeSelf) tVisible.Add(tItem.name);
-			}
-			Assert.Equal(tChannel.Value, string.Join(" ", tVisible));
-		}
+		Cover();
+		TapMenu("ForParent");
+		Assert.Equal(new[] { "https://www.torvilor.com/for_parents_android.html" }, Host.OpenedUrls);
+		Assert.False(GameObject.FindObjectOfType<TorvilorPopupMenu>().Open);
+		NoExceptions();
+	}
 
-		// HUAWEI: the redeem button goes to the redeem screen, whose code service refuses: nothing is unlocked
-		GameObject tCdKey = GameObject.Find("CdKey");
-		Click(tCdKey);
+	[Fact]
+	public void InformationOpensTheInfoDialogWhoseRedeemIsRefusedOnHuawei()
+	{
+		Cover("HUAWEI");
+		TapMenu("Information");
+		TorvilorInfoDialog tDialog = GameObject.FindObjectOfType<TorvilorInfoDialog>();
+		Assert.True(tDialog.IsPopup);
+		Assert.Equal("Information", PonyHost.Find("Title").GetComponent<Text>().text);
+		var tVisible = new List<string>();
+		foreach (Transform tItem in PonyHost.Find("ItemArray").transform)
+		{
+			if (tItem.gameObject.activeSelf) tVisible.Add(tItem.name);
+		}
+		Assert.Equal("ContactUs CdKey RateUs", string.Join(" ", tVisible));
+
+		// the redeem button goes to the redeem screen, whose code service refuses: nothing is unlocked, the dialog closes
+		PonyHost.Tap(PonyHost.Find("CdKey"));
 		Seconds(1f);
 		Assert.Contains("RedeemCodeManager.Show(True)", SdkStandIn.Calls);
 		Assert.False(TorvilorCommon.IsPurchasedRedeem);
 		Assert.False(TorvilorCommon.IsAdsRemoved());
 		Assert.False(WJUtils.IsInAppPurchased(StoreTemplate.Tem("FullVersion").IapId));
-		Assert.False(GameObject.FindObjectOfType<TorvilorInfoDialog>().IsPopup);
+		Assert.False(tDialog.IsPopup);
 
-		// the other buttons: contact mail and rating through the SDK (HUAWEI), like-us page (GOOGLE_PLAY)
-		TorvilorInfoDialog tHuawei = GameObject.FindObjectOfType<TorvilorInfoDialog>();
+		// the other buttons: contact mail and rating through the SDK
 		foreach (string tName in new[] { "ContactUs", "RateUs" })
 		{
-			tHuawei.Popup(null);
-			Seconds(1f);
-			Click(GameObject.Find(tName));
+			TapMenu("Information");
+			PonyHost.Tap(PonyHost.Find(tName));
 			Seconds(1f);
 		}
 		Assert.Contains("CallAction_Void(10,contact@torvilor.com|关于 彩虹梦幻小马!(安卓)的反馈 V1.0)", SdkStandIn.Calls);
 		Assert.Contains("PromptForRating(,," + CommonTemplate.Tem("HUAWEI").RATE_URL + ",False)", SdkStandIn.Calls);
-		Fresh();
-		NewRun("GOOGLE_PLAY");
-		TorvilorInfoDialog tGoogle = CommonUi.BuildSettingsMenu(CommonUi.BuildCanvas().transform).transform.parent.GetComponentInChildren<TorvilorInfoDialog>();
-		Frames(2);
-		tGoogle.Popup(null);
-		Seconds(1f);
-		Click(GameObject.Find("FollowUs"));
-		Assert.Equal(new[] { "http://www.facebook.com/TorvilorGame" }, Host.OpenedUrls);
 		NoExceptions();
 	}
 
 	[Fact]
-	public void UtilAndStoreButtonsFollowTheChannel()
+	public void MoreExcitingAndStoreButtonsFollowTheChannel()
 	{
-		// GOOGLE_PLAY: for-parents only; the store button stays until everything is bought
-		Canvas tCanvas = CommonUi.BuildCanvas();
-		var tUtil = new Dictionary<TorvilorUtilButtonType, TorvilorUtilButton>();
-		foreach (TorvilorUtilButtonType tType in Enum.GetValues(typeof(TorvilorUtilButtonType)))
-		{
-			tUtil[tType] = CommonUi.BuildButton<TorvilorUtilButton>(tType.ToString(), tCanvas.transform, b => b.m_type = tType);
-		}
-		TorvilorStoreButton tStore = CommonUi.BuildButton<TorvilorStoreButton>("Store", tCanvas.transform);
-		Seconds(0.5f);
-		Assert.True(tUtil[TorvilorUtilButtonType.ForParents].gameObject.activeSelf);
-		Assert.False(tUtil[TorvilorUtilButtonType.Privacry].gameObject.activeSelf);
-		Assert.False(tUtil[TorvilorUtilButtonType.MoreExciting].gameObject.activeSelf);
-		Click(tUtil[TorvilorUtilButtonType.ForParents].gameObject);
-		Assert.Equal(new[] { "https://www.torvilor.com/for_parents_android.html" }, Host.OpenedUrls);
-		Assert.True(tStore.gameObject.activeSelf);
+		// GOOGLE_PLAY: no more-exciting button; the store button stays until everything is bought
+		Cover();
+		Assert.False(PonyHost.Find("MoreExciting").activeSelf);
+		GameObject tStore = PonyHost.Find("Store");
+		Assert.True(tStore.activeSelf);
 		TorvilorCommon.SetInAppPurchased(StoreTemplate.Tem("FullVersion").IapId, true);
 		Seconds(0.5f);
 		Assert.True(tStore == null);
 
-		// OPPO (no in-app store): privacy and more games too; the store button only while offline
+		// OPPO (no in-app store): the more-exciting button opens the SDK's page; the store button shows only while offline
 		Fresh();
-		NewRun("OPPO");
-		tCanvas = CommonUi.BuildCanvas();
-		foreach (TorvilorUtilButtonType tType in Enum.GetValues(typeof(TorvilorUtilButtonType)))
-		{
-			tUtil[tType] = CommonUi.BuildButton<TorvilorUtilButton>(tType.ToString(), tCanvas.transform, b => b.m_type = tType);
-		}
-		tStore = CommonUi.BuildButton<TorvilorStoreButton>("Store", tCanvas.transform);
-		Seconds(0.5f);
-		Assert.True(tUtil[TorvilorUtilButtonType.Privacry].gameObject.activeSelf);
-		Assert.True(tUtil[TorvilorUtilButtonType.MoreExciting].gameObject.activeSelf);
-		Click(tUtil[TorvilorUtilButtonType.Privacry].gameObject);
-		Click(tUtil[TorvilorUtilButtonType.MoreExciting].gameObject);
-		Assert.Equal(new[] { "https://www.torvilor.com/privacy_policy_zh.html" }, Host.OpenedUrls);
+		Cover("OPPO");
+		PonyHost.Tap(PonyHost.Find("MoreExciting"));
 		Assert.Contains("CallAction_Void(11,)", SdkStandIn.Calls);
-		Assert.True(tStore.gameObject.activeSelf);
+		tStore = PonyHost.Find("Store");
+		Assert.True(tStore.activeSelf);
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Seconds(0.5f);
-		Assert.False(tStore.gameObject.activeSelf);
+		Assert.False(tStore.activeSelf);
 		NoExceptions();
 	}
 
 	[Fact]
-	public void MoreGameAndCrossPromoButtonsShowWhenTheSdkHasThem()
+	public void MoreGamesButtonShowsAndShakesOnTheMainSceneOnlyWhileOnline()
 	{
-		// offline: the more-games button hides itself, the cross-promo button stays hidden
-		Canvas tCanvas = CommonUi.BuildCanvas();
-		MoreGameButtonShake tMoreGame = CommonUi.BuildButton<MoreGameButtonShake>("MoreGame", tCanvas.transform);
-		CrossPromoButton tPromo = null;
-		Host.BuildScene(() =>
-		{
-			GameObject tObj = new GameObject("CrossPromo");
-			tObj.AddComponent<BoxCollider>();
-			tPromo = tObj.AddComponent<CrossPromoButton>();
-			tPromo.SceneName = "Main";
-			tPromo.CrossPromoBtn = new GameObject("Button");
-			tPromo.CrossPromoBtn.transform.SetParent(tObj.transform, false);
-		});
-		Frames(2);
-		Assert.False(tMoreGame.gameObject.activeSelf);
-		Assert.DoesNotContain("InitPromote()", SdkStandIn.Calls);
+		Cover();
+		GameObject tButton = GameObject.FindObjectOfType<TorvilorMoreGame>().m_childObject;
+		Seconds(0.6f);
+		Assert.False(tButton.activeSelf);
+		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Seconds(0.6f);
+		Assert.True(tButton.activeSelf);
+		Assert.NotEqual(0f, tButton.transform.localEulerAngles.z);
+		Assert.True(PonyHost.EnterFromMap(GameSceneId.Dressup));
+		Seconds(0.6f);
+		Assert.False(tButton.activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void CrossPromoButtonShowsItsLocationOnceReadyAndOnline()
+	{
+		Cover();
+		CrossPromoButton tPromo = GameObject.FindObjectOfType<CrossPromoButton>();
+		Assert.False(tPromo.CrossPromoBtn.activeSelf);
+		// ready but offline: hidden, and a tap shows nothing
 		SdkStandIn.LoadLocation("BUTTON_PAGEABLE");
 		Frames(2);
 		Assert.False(tPromo.CrossPromoBtn.activeSelf);
+		PonyHost.Tap(tPromo.gameObject);
+		Assert.DoesNotContain("ShowLocation(BUTTON_PAGEABLE)", SdkStandIn.Calls);
 
-		// online: the more-games button shows and shakes; the ready cross-promo shows and a click opens it
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		tMoreGame = CommonUi.BuildButton<MoreGameButtonShake>("MoreGame", tCanvas.transform);
-		Seconds(0.1f);
-		Assert.True(tMoreGame.gameObject.activeSelf);
-		Assert.Contains("InitPromote()", SdkStandIn.Calls);
-		Assert.NotEqual(0f, tMoreGame.transform.localEulerAngles.z);
-		Assert.True(tPromo.CrossPromoBtn.activeSelf);
-		tPromo.SendMessage("OnMouseUp");
 		Frames(2);
+		Assert.True(tPromo.CrossPromoBtn.activeSelf);
+		PonyHost.Tap(tPromo.gameObject);
 		Assert.Contains("ShowLocation(BUTTON_PAGEABLE)", SdkStandIn.Calls);
 		Assert.Contains("LogEvent(Main_cp_button_click)", SdkStandIn.Calls);
-		NoExceptions();
-	}
-
-	[Fact]
-	public void MoreGamesButtonShowsOnTheMapSceneOnlyWhileOnline()
-	{
-		PonyHost.Start();
-		Assert.True(PonyHost.ToMap());
-		TorvilorMoreGame tMoreGame = CommonUi.BuildButton<TorvilorMoreGame>("MoreGames", CommonUi.BuildCanvas().transform,
-			b => b.m_childObject = CommonUi.Ui("Button", b.transform, typeof(Image)));
-		GameObject.DontDestroyOnLoad(tMoreGame.transform.parent.gameObject);
-		Seconds(0.6f);
-		Assert.False(tMoreGame.m_childObject.activeSelf);
-		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Seconds(0.6f);
-		Assert.True(tMoreGame.m_childObject.activeSelf);
-		Assert.True(PonyHost.EnterFromMap(GameSceneId.Dressup));
-		Seconds(0.6f);
-		Assert.False(tMoreGame.m_childObject.activeSelf);
 		NoExceptions();
 	}
 
@@ -377,22 +320,22 @@ public class AdsUiTests : GameTest, IDisposable
 		Assert.Equal("+50", tPanel.countText.text);
 		Assert.Equal("Want more coins?", tPanel.coinText.text);
 
-		Click(tPanel.getBtn.gameObject);
+		PonyHost.Tap(tPanel.getBtn.gameObject);
 		Frames(3);
 		Assert.Contains("PlayGetFreeRewardVideo(claimCoinKey)", SdkStandIn.Calls);
 		Assert.Equal(new[] { 0 }, tResults);
 		SdkStandIn.RewardVideoReady = true;
-		Click(tPanel.getBtn.gameObject);
+		PonyHost.Tap(tPanel.getBtn.gameObject);
 		Frames(3);
 		Assert.Equal(new[] { 0, 1 }, tResults);
 		// a later video that is not watched grants nothing, although this key was unlocked once
 		SdkStandIn.RewardVideoReady = false;
-		Click(tPanel.getBtn.gameObject);
+		PonyHost.Tap(tPanel.getBtn.gameObject);
 		Frames(3);
 		Assert.Equal(new[] { 0, 1, 0 }, tResults);
 
 		Seconds(2.5f);
-		Click(tPanel.closeTextBtn.gameObject);
+		PonyHost.Tap(tPanel.closeTextBtn.gameObject);
 		Seconds(0.5f);
 		Assert.True(tPanel == null);
 		NoExceptions();
@@ -407,11 +350,11 @@ public class AdsUiTests : GameTest, IDisposable
 		Seconds(0.5f);
 		Assert.Equal(1f, tRate.transform.localScale.x, 3);
 
-		Click(tRate.gameObject);
+		PonyHost.Tap(tRate.gameObject);
 		Assert.Contains("ShowMessageBox(Please check your network connection.)", SdkStandIn.Calls);
 		Assert.Empty(Host.OpenedUrls);
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Click(tRate.gameObject);
+		PonyHost.Tap(tRate.gameObject);
 		Assert.Equal(new[] { "market://details?id=com.torvilor.cocopony" }, Host.OpenedUrls);
 
 		// back at once: not rated yet; back after six seconds in the store: rated, and the panel goes

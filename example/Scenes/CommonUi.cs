@@ -14,6 +14,9 @@ namespace PonyExample
 		/// <summary>The project's two-layer shader of the embedded ad display and the properties its file declares.</summary>
 		public const string AdFadeShader = "CUSTOM/Unlit/Texture (2 Layer)";
 
+		/// <summary>Where the uGUI layer stands in the world: away from the 3D map and the NGUI root, so that no other camera's ray meets its colliders.</summary>
+		public static readonly Vector3 UguiPosition = new Vector3(-1000f, 0f, 0f);
+
 		public static void Register()
 		{
 			Shader tShader = Shader.Find(AdFadeShader);
@@ -36,54 +39,85 @@ namespace PonyExample
 
 		#region uGUI
 
-		/// <summary>A uGUI object (RectTransform) under pParent with the given components.</summary>
+		/// <summary>A uGUI object (RectTransform, on the UI layer) under pParent with the given components.</summary>
 		public static GameObject Ui(string pName, Transform pParent, params Type[] pComponents)
 		{
 			GameObject tObj = new GameObject(pName, typeof(RectTransform));
+			tObj.layer = PonyHost.UiLayer;
 			if (pParent != null) tObj.transform.SetParent(pParent, false);
 			foreach (Type tType in pComponents) tObj.AddComponent(tType);
 			return tObj;
 		}
 
-		/// <summary>A camera-space canvas with its UI camera and the event system, as the scenes' uGUI layer holds.</summary>
+		/// <summary>A camera-space canvas with its UI camera (over the 3D map, under NGUI's) and the event system, as the scenes' uGUI layer holds;
+		/// kept across level loads as the game's roots are (TorvilorMoreGame follows the scene, the main scene finds its util button on each return).</summary>
 		public static Canvas BuildCanvas()
 		{
 			Canvas tCanvas = null;
 			Host.BuildScene(() =>
 			{
 				GameObject tCamObj = new GameObject("UGUICamera");
-				tCamObj.transform.position = new Vector3(0f, 0f, -10f);
+				tCamObj.transform.position = UguiPosition + new Vector3(0f, 0f, -10f);
 				Camera tCam = tCamObj.AddComponent<Camera>();
 				tCam.orthographic = true;
 				tCam.orthographicSize = 360f;
+				tCam.depth = 0.5f;
+				tCam.clearFlags = CameraClearFlags.Depth;
+				tCam.cullingMask = 1 << PonyHost.UiLayer;
 				tCanvas = Ui("Canvas", null, typeof(Canvas)).GetComponent<Canvas>();
+				tCanvas.transform.position = UguiPosition;
 				tCanvas.renderMode = RenderMode.ScreenSpaceCamera;
 				tCanvas.worldCamera = tCam;
-				new GameObject("EventSystem").AddComponent<EventSystem>();
+				GameObject tEvents = new GameObject("EventSystem");
+				tEvents.AddComponent<EventSystem>();
+				foreach (GameObject tRoot in new GameObject[] { tCamObj, tCanvas.gameObject, tEvents }) GameObject.DontDestroyOnLoad(tRoot);
 			});
 			return tCanvas;
 		}
 
-		/// <summary>The claim-coin panel prefab "ClaimCoinLEx": get button with its three texts, count, title, "no thanks", video and coin icons.</summary>
+		/// <summary>Scene 1's Torvilor layer: one canvas with the settings menu and info dialog, the more-exciting, store and more-games
+		/// buttons, and the cross-promo button of scene "Main" (its collider takes the taps), each away from the NGUI buttons on the screen.</summary>
+		public static void BuildTorvilorLayer()
+		{
+			Transform tCanvas = BuildCanvas().transform;
+			BuildSettingsMenu(tCanvas).transform.localPosition = new Vector3(-250f, 300f, 0f);
+			BuildButton<TorvilorMoreGame>("MoreGames", tCanvas, b => b.m_childObject = Ui("Button", b.transform, typeof(Image), typeof(MoreGameButtonShake)))
+				.transform.localPosition = new Vector3(-400f, 50f, 0f);
+			BuildButton<TorvilorUtilButton>("MoreExciting", tCanvas, b => b.m_type = TorvilorUtilButtonType.MoreExciting).transform.localPosition = new Vector3(-400f, -100f, 0f);
+			BuildButton<TorvilorStoreButton>("Store", tCanvas).transform.localPosition = new Vector3(400f, 150f, 0f);
+			BuildButton<CrossPromoButton>("CrossPromo", tCanvas, b =>
+			{
+				b.SceneName = "Main";
+				b.CrossPromoBtn = Ui("Button", b.transform, typeof(Image));
+				b.gameObject.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+			}).transform.localPosition = new Vector3(400f, -50f, 0f);
+		}
+
+		/// <summary>The claim-coin panel prefab "ClaimCoinLEx": title, coin icon and count, get button (with its three texts and video icon) and "no thanks" below.</summary>
 		static GameObject BuildClaimCoinPanel()
 		{
 			GameObject tRoot = Ui("ClaimCoinLEx", null);
 			ClaimCoinScriptEx tPanel = tRoot.AddComponent<ClaimCoinScriptEx>();
 			tPanel.getBtn = Ui("GetBtn", tRoot.transform, typeof(Image)).GetComponent<Image>();
+			tPanel.getBtn.transform.localPosition = new Vector3(0f, -60f, 0f);
 			tPanel.btnText = Ui("BtnText", tPanel.getBtn.transform, typeof(Text)).GetComponent<Text>();
 			tPanel.btnText1 = Ui("BtnText1", tPanel.getBtn.transform, typeof(Text)).GetComponent<Text>();
 			tPanel.btnText2 = Ui("BtnText2", tPanel.getBtn.transform, typeof(Text)).GetComponent<Text>();
 			tPanel.countText = Ui("Count", tRoot.transform, typeof(Text)).GetComponent<Text>();
+			tPanel.countText.transform.localPosition = new Vector3(100f, 60f, 0f);
 			tPanel.coinText = Ui("Title", tRoot.transform, typeof(Text)).GetComponent<Text>();
+			tPanel.coinText.transform.localPosition = new Vector3(0f, 150f, 0f);
 			tPanel.closeTextBtn = Ui("NoThanks", tRoot.transform, typeof(Text)).GetComponent<Text>();
+			tPanel.closeTextBtn.transform.localPosition = new Vector3(0f, -190f, 0f);
 			tPanel.videoIcon = Ui("VideoIcon", tPanel.getBtn.transform, typeof(RawImage)).GetComponent<RawImage>();
 			tPanel.videoIcon.texture = Resources.Load<Texture2D>("ClaimCoin/ads_s");
 			tPanel.coinIcon = Ui("CoinIcon", tRoot.transform, typeof(RawImage)).GetComponent<RawImage>();
+			tPanel.coinIcon.transform.localPosition = new Vector3(0f, 60f, 0f);
 			return tRoot;
 		}
 
 		/// <summary>The settings pop-out menu (Root: OpenCloseBtn, Down: ForParent, Privacy; Right: Information) and the info dialog
-		/// (Root: Mask, TweenRoot/Board: Title, Close, ItemArray: ContactUs, CdKey, FollowUs, RateUs) under pParent, built as one scene.</summary>
+		/// (Root: Mask over the screen, TweenRoot/Board: Title, Close, ItemArray: ContactUs, CdKey, FollowUs, RateUs in a row) under pParent, built as one scene.</summary>
 		public static TorvilorPopupMenu BuildSettingsMenu(Transform pParent)
 		{
 			TorvilorPopupMenu tMenu = null;
@@ -91,12 +125,15 @@ namespace PonyExample
 			{
 				GameObject tDialog = Ui("InfoDialog", pParent);
 				GameObject tRoot = Ui("Root", tDialog.transform);
-				Ui("Mask", tRoot.transform, typeof(Image)).GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.6f);
+				Image tMask = Ui("Mask", tRoot.transform, typeof(Image)).GetComponent<Image>();
+				tMask.color = new Color(0f, 0f, 0f, 0.6f);
+				((RectTransform)tMask.transform).sizeDelta = new Vector2(2048f, 2048f);
 				GameObject tBoard = Ui("Board", Ui("TweenRoot", tRoot.transform).transform);
-				Ui("Title", tBoard.transform, typeof(Text));
-				Ui("Close", tBoard.transform, typeof(Image));
+				Ui("Title", tBoard.transform, typeof(Text)).transform.localPosition = new Vector3(0f, 150f, 0f);
+				Ui("Close", tBoard.transform, typeof(Image)).transform.localPosition = new Vector3(250f, 150f, 0f);
 				GameObject tItems = Ui("ItemArray", tBoard.transform);
-				foreach (string tName in new string[] { "ContactUs", "CdKey", "FollowUs", "RateUs" }) Ui(tName, tItems.transform, typeof(Image));
+				string[] tNames = { "ContactUs", "CdKey", "FollowUs", "RateUs" };
+				for (int i = 0; i < tNames.Length; i++) Ui(tNames[i], tItems.transform, typeof(Image)).transform.localPosition = new Vector3(-225f + 150f * i, -50f, 0f);
 				tDialog.AddComponent<TorvilorInfoDialog>();
 
 				GameObject tMenuObj = Ui("PopupMenu", pParent);

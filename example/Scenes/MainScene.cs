@@ -173,6 +173,9 @@ namespace PonyExample
 			GameObject tmpShelf = PonyHost.NewChild(tmpScreen, "MoreApps_AppShelf");
 			tmpShelf.tag = "MoreApps_AppShelf";
 			tmpShelf.transform.localPosition = new Vector3(-62f, -100f, 0f);
+
+			// the Torvilor uGUI layer: settings menu and info dialog, more-exciting, store, more-games and cross-promo buttons
+			CommonUi.BuildTorvilorLayer();
 		}
 
 		#endregion

@@ -74,6 +74,7 @@ namespace UnityEngine
 				RunPass("FixedUpdate");
 				PhysicsHost.Step();
 				Coroutines.Resume(1);
+				PhysicsHost.SendMouseEvents();
 				RunPendingStarts();
 				sPhase = 2;
 				RunPass("Update");

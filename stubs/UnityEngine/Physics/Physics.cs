@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Physics queries and trigger messages: not Unity's code; ray tests against collider boxes.
+// Stand-in for the Unity engine's Physics queries, trigger messages and mouse messages: not Unity's code; ray tests against collider boxes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -88,14 +88,58 @@ namespace UnityEngine
 		}
 	}
 
-	/// Stand-in-only: the per-frame physics step the host runs after FixedUpdate (rigidbodies move, trigger messages are sent).
+	/// Stand-in-only: the per-frame physics step the host runs after FixedUpdate (rigidbodies move, trigger messages are sent),
+	/// and the mouse messages it sends before Update.
 	public static class PhysicsHost
 	{
 		static Dictionary<long, Collider[]> sTouching = new Dictionary<long, Collider[]>();
+		static GameObject sMouseDown;
 
 		public static void Reset()
 		{
 			sTouching.Clear();
+			sMouseDown = null;
+		}
+
+		/// As Unity sends them from the mouse, which the first finger moves: OnMouseDown to the collider under the touch as it begins;
+		/// OnMouseUp to that one as it ends, and OnMouseUpAsButton when it ends over it.
+		public static void SendMouseEvents()
+		{
+			if (Input.touchCount == 0)
+				return;
+			Touch tTouch = Input.GetTouch(0);
+			if (tTouch.phase == TouchPhase.Began)
+			{
+				sMouseDown = MouseHit(tTouch.position);
+				if (sMouseDown != null)
+					sMouseDown.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			}
+			else if ((tTouch.phase == TouchPhase.Ended || tTouch.phase == TouchPhase.Canceled) && sMouseDown != null)
+			{
+				GameObject tDown = sMouseDown;
+				sMouseDown = null;
+				tDown.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+				if (MouseHit(tTouch.position) == tDown)
+					tDown.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		// the collider each camera's ray meets first (within its culling mask); the deepest camera's hit counts
+		static GameObject MouseHit(Vector2 pPos)
+		{
+			GameObject tHit = null;
+			float tDepth = float.MinValue;
+			foreach (Camera c in Object.FindObjectsOfType<Camera>())
+			{
+				RaycastHit h;
+				if (c.enabled && c.depth >= tDepth && c.pixelRect.Contains(pPos)
+					&& Physics.Raycast(c.ScreenPointToRay(pPos), out h, c.farClipPlane - c.nearClipPlane, c.cullingMask & Physics.DefaultRaycastLayers))
+				{
+					tHit = h.collider.gameObject;
+					tDepth = c.depth;
+				}
+			}
+			return tHit;
 		}
 
 		public static void Step()

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.EventSystems (EventSystem, pointer events, handlers, EventTrigger, ExecuteEvents): not Unity's code; events reach handlers when sent with ExecuteEvents.
+// Stand-in for the Unity engine's UnityEngine.EventSystems (EventSystem, pointer events, handlers, EventTrigger, ExecuteEvents): not Unity's code; the current event system turns touches into pointer down, up and click on the topmost raycast-target graphic (its input module's and graphic raycaster's part), and ExecuteEvents delivers them.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -16,6 +16,9 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current;
 
+		// the press of each finger down, by finger id
+		Dictionary<int, PointerEventData> mPresses = new Dictionary<int, PointerEventData>();
+
 		void OnEnable()
 		{
 			if (current == null)
@@ -30,6 +33,79 @@ namespace UnityEngine.EventSystems
 			{
 				current = null;
 			}
+		}
+
+		// The input module's part: a touch that begins presses the handler above the graphic under it; as it ends, that handler
+		// gets the pointer up, and the click when the touch ends over it.
+		void Update()
+		{
+			if (current != this)
+			{
+				return;
+			}
+			foreach (Touch tTouch in Input.touches)
+			{
+				GameObject tOver = RaycastTop(tTouch.position);
+				PointerEventData tData;
+				if (tTouch.phase == TouchPhase.Began)
+				{
+					tData = new PointerEventData(this);
+					tData.pointerPress = ExecuteEvents.ExecuteHierarchy(tOver, tData, ExecuteEvents.pointerDownHandler);
+					if (tData.pointerPress == null)
+					{
+						tData.pointerPress = ExecuteEvents.GetEventHandler<IPointerClickHandler>(tOver);
+					}
+					mPresses[tTouch.fingerId] = tData;
+				}
+				else if ((tTouch.phase == TouchPhase.Ended || tTouch.phase == TouchPhase.Canceled) && mPresses.TryGetValue(tTouch.fingerId, out tData))
+				{
+					mPresses.Remove(tTouch.fingerId);
+					ExecuteEvents.Execute(tData.pointerPress, tData, ExecuteEvents.pointerUpHandler);
+					if (tData.pointerPress != null && tData.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(tOver))
+					{
+						ExecuteEvents.Execute(tData.pointerPress, tData, ExecuteEvents.pointerClickHandler);
+					}
+				}
+			}
+		}
+
+		// The graphic raycaster's part: the last drawn (last in the hierarchy) active raycast-target graphic whose rect holds the
+		// screen point, on the canvas of the deepest camera.
+		static GameObject RaycastTop(Vector2 pPos)
+		{
+			GameObject tTop = null;
+			float tTopDepth = float.MinValue;
+			foreach (Canvas tCanvas in FindObjectsOfType<Canvas>())
+			{
+				Camera tCam = tCanvas.worldCamera;
+				if (!tCanvas.enabled || tCam == null || tCam.depth < tTopDepth)
+				{
+					continue;
+				}
+				foreach (UI.Graphic tGraphic in tCanvas.GetComponentsInChildren<UI.Graphic>())
+				{
+					if (tGraphic.raycastTarget && tGraphic.IsActive() && Contains(tGraphic.rectTransform, pPos, tCam))
+					{
+						tTop = tGraphic.gameObject;
+						tTopDepth = tCam.depth;
+					}
+				}
+			}
+			return tTop;
+		}
+
+		// As RectTransformUtility tests a rect: the camera's ray through the point meets the rect's plane inside the rect.
+		static bool Contains(RectTransform pRect, Vector2 pPos, Camera pCam)
+		{
+			Ray tRay = pCam.ScreenPointToRay(pPos);
+			Vector3 tNormal = pRect.rotation * Vector3.forward;
+			float tDot = Vector3.Dot(tRay.direction, tNormal);
+			if (Mathf.Approximately(tDot, 0f))
+			{
+				return false;
+			}
+			Vector3 tHit = tRay.GetPoint(Vector3.Dot(pRect.position - tRay.origin, tNormal) / tDot);
+			return pRect.rect.Contains(pRect.InverseTransformPoint(tHit));
 		}
 	}
 
@@ -122,7 +198,7 @@ namespace UnityEngine.EventSystems
 		public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
 	}
 
-	// How the host side (or a test) delivers a pointer event to a UI object, as the event system's input module does in Unity.
+	// How a pointer event reaches a UI object's handlers, as the event system's input module sends it.
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
