@@ -129,7 +129,8 @@ public class FeedTests : GameTest
 		Vector2 tmpHouse = PonyHost.ScreenPosition(PonyHost.Building(GameSceneId.FeedIndoor));
 		GameObject tmpStart = PonyHost.Find("Button_Start");
 		Bounds tmpStartBounds = tmpStart.GetComponent<Collider>().bounds;
-		Vector3 tmpMin = PonyHost.CameraFor(tmpStart).WorldToScreenPoint(tmpStartBounds.min), tmpMax = PonyHost.CameraFor(tmpStart).WorldToScreenPoint(tmpStartBounds.max);
+		Camera tmpUiCamera = PonyHost.CameraFor(tmpStart);
+		Vector3 tmpMin = tmpUiCamera.WorldToScreenPoint(tmpStartBounds.min), tmpMax = tmpUiCamera.WorldToScreenPoint(tmpStartBounds.max);
 		Assert.True(tmpHouse.x > tmpMin.x && tmpHouse.x < tmpMax.x && tmpHouse.y > tmpMin.y && tmpHouse.y < tmpMax.y, tmpHouse + " " + tmpMin + " " + tmpMax);
 		PonyHost.TapScreen(tmpHouse);
 		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.FeedIndoor), 20f), Errors("home"));

@@ -45,10 +45,10 @@ namespace UnityEngine.EventSystems
 			}
 			foreach (Touch tTouch in Input.touches)
 			{
-				GameObject tOver = RaycastTop(tTouch.position);
 				PointerEventData tData;
 				if (tTouch.phase == TouchPhase.Began)
 				{
+					GameObject tOver = RaycastTop(tTouch.position);
 					tData = new PointerEventData(this);
 					tData.pointerPress = ExecuteEvents.ExecuteHierarchy(tOver, tData, ExecuteEvents.pointerDownHandler);
 					if (tData.pointerPress == null)
@@ -61,7 +61,7 @@ namespace UnityEngine.EventSystems
 				{
 					mPresses.Remove(tTouch.fingerId);
 					ExecuteEvents.Execute(tData.pointerPress, tData, ExecuteEvents.pointerUpHandler);
-					if (tData.pointerPress != null && tData.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(tOver))
+					if (tData.pointerPress != null && tData.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(RaycastTop(tTouch.position)))
 					{
 						ExecuteEvents.Execute(tData.pointerPress, tData, ExecuteEvents.pointerClickHandler);
 					}
