@@ -105,8 +105,9 @@ public class FeedTests : GameTest
 		StrokeFor(new Vector2(tmpBody.x, tmpBody.y), 4f);
 		Assert.True(PonyHost.Until(() => SliderValue("Feed_FeelingSlider") > 0, 20f), Errors("stroke"));
 
-		// the bed, once the stroke mode has ended and the camera is back: the pony walks to it and sleeps
+		// the bed, once the stroke mode has ended, the camera is back and the pops that may lie over the bed are gathered: the pony walks to it and sleeps
 		Assert.True(PonyHost.Until(() => !PonyHost.Find("StrokeArea").activeSelf, 5f));
+		Assert.True(PonyHost.Until(() => GameObject.FindObjectOfType<GameFeedPopEffect>() == null, 20f), Errors("pops"));
 		PonyHost.Seconds(1.5f);
 		PonyHost.Tap(PonyHost.Find("indoor_bed_001"));
 		Assert.True(PonyHost.Until(() => PonyAnimation.IsPlaying("sleep_02"), 10f), Errors("sleep"));
