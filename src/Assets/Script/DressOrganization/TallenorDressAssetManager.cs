@@ -325,7 +325,7 @@ namespace RenreRia.DressOrganization
 		}
 		public bool ModelPackDatasIsReady {
 			get {
-				return SlotPackDatasProgress >= 1.0f;
+				return ModelPackDatasProgress >= 1.0f;
 			}
 		}
 		public float ModelPackDatasProgress {
