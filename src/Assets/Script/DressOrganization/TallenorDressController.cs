@@ -948,6 +948,7 @@ namespace RenreRia.DressOrganization
 
 		#region animations
 		private Coroutine mDressedAnimationCoroutine;
+		private TallenorRoleIdleAnimationPlayer mDressedAnimationIdlePlayer;
 
 		private void PlayCharacterIdleAnimation(DressCharacterData pCharacterData) {
 			var tAnimPlayerData = mAssetManager.RoleAvailableIdleAnimPlayerData;
@@ -990,11 +991,13 @@ namespace RenreRia.DressOrganization
 			if (tAnimPlayer != null) {
 				tAnimPlayer.enabled = false;
 			}
+			mDressedAnimationIdlePlayer = tPlayerWasEnabled ? tAnimPlayer : null;
 			pAnimation.CrossFade(pAnimName, 0.2f);
 			yield return new WaitForSeconds(pAnimation.GetClip(pAnimName).length);
 			if (tAnimPlayer != null && tPlayerWasEnabled) {
 				tAnimPlayer.enabled = true;
 			}
+			mDressedAnimationIdlePlayer = null;
 			mDressedAnimationCoroutine = null;
 		}
 
@@ -1003,6 +1006,10 @@ namespace RenreRia.DressOrganization
 				TallenorGlobalDefs.ShareGlobalHelper.StopCoroutine(mDressedAnimationCoroutine);
 				mDressedAnimationCoroutine = null;
 			}
+			if (mDressedAnimationIdlePlayer != null) {
+				mDressedAnimationIdlePlayer.enabled = true;
+			}
+			mDressedAnimationIdlePlayer = null;
 		}
 
 		/// <summary>
