@@ -39,7 +39,7 @@ namespace RenreRia.GlobalCommon
 		    set {
 				if (FrameTarget != null) {
 					FrameTarget.depth = value;
-					Target.depth = value + 1;
+					if (Target != null) Target.depth = value + 1;
 				}
 		    }
 	    }
