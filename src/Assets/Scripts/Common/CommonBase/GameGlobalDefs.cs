@@ -88,7 +88,7 @@ public class GameGlobalDefs : TallenorGlobalDefs
             {
                 pAudioSource.loop = false;
             }
-            else
+            else if (pLoop)
             {
                 pAudioSource.loop = true;
                 if (!pAudioSource.isPlaying)
