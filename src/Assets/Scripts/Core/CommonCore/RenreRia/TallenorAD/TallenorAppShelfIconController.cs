@@ -227,7 +227,7 @@ namespace RenreRia.EmbeddedAdvertising
 		private void StartDownloadNextImage()
 		{
 			//Just main, no need to change image.
-			if (mMainAppData != null && mMainAppData == mCurrAppData)
+			if (mMainAppData != null && mMainAppData == mCurrAppData && mCurrImage != null)
 			{
 				return;
 			}
