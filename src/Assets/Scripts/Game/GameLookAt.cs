@@ -11,6 +11,8 @@ public class GameLookAt : MonoBehaviour
 
     #region local member varible
 
+    private GameObject createdHelper;
+
     #endregion
 
     #region public method
@@ -32,12 +34,13 @@ public class GameLookAt : MonoBehaviour
         if (focusHelper == null)
         {
             focusHelper = new GameObject("focus_helper");
+            createdHelper = focusHelper;
         }
     }
 
     void OnDisable()
     {
-        if (focusHelper != null)
+        if (focusHelper != null && focusHelper == createdHelper)
         {
             GameObject.DestroyImmediate(focusHelper);
             focusHelper = null;
