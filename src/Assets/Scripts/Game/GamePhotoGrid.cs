@@ -40,17 +40,21 @@ public class GamePhotoGrid : MonoBehaviour
         mLineLeft.height = Screen.height * tempRoot.manualHeight/ Screen.height;
         mLineRight.height = Screen.height * tempRoot.manualHeight/ Screen.height;
 
-        Vector3 temp = mLineLeft.transform.position;
+        Vector3 temp = mLineLeft.transform.localPosition;
         temp.x = -(Screen.width * tempRoot.manualHeight / Screen.height) / 6;
+        mLineLeft.transform.localPosition = temp;
 
-        temp = mLineRight.transform.position;
+        temp = mLineRight.transform.localPosition;
         temp.x = (Screen.width*tempRoot.manualHeight/Screen.height) / 6;
+        mLineRight.transform.localPosition = temp;
 
-        temp = mLineTop.transform.position;
+        temp = mLineTop.transform.localPosition;
         temp.y = -(Screen.height * tempRoot.manualHeight / Screen.height) / 6;
+        mLineTop.transform.localPosition = temp;
 
-        temp = mLineBottom.transform.position;
+        temp = mLineBottom.transform.localPosition;
         temp.y = (Screen.height * tempRoot.manualHeight / Screen.height) / 6;
+        mLineBottom.transform.localPosition = temp;
     }
 
     // Update is called once per frame
