@@ -46,6 +46,8 @@ public class GameFeedCameraViewer : MonoBehaviour
 				var targetRotation = Quaternion.LookRotation (targetPos + offset - transform.position);
 		
 				var euler = targetRotation.eulerAngles;
+				if (mMinEulerAngleY < 0f && euler.y > 180f)
+						euler.y -= 360f;
 				euler.y = Mathf.Clamp (euler.y, mMinEulerAngleY, mMaxEulerAngleY);
 				transform.localRotation = Quaternion.Euler (euler);
 		}
