@@ -204,6 +204,10 @@ public class GameFeedNozzleController : MonoBehaviour
 										if (!mIsDragingNozzle) {
 												mCharacterAnimationPlayer.enabled = true;
 												mCharacterAnimationPlayer.SwitchAnimation (true);
+										} else {
+												mCharacterAnimationPlayer.enabled = true;
+												status = PlayNozzleStatus.WaitingForNozzle;
+												continue;
 										}
 								}
 					
