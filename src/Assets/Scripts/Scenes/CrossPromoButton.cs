@@ -33,7 +33,7 @@ public class CrossPromoButton : MonoBehaviour
     {
         isClicked = false;
 
-        if (_locationManager.IsLocationReady(CROSS_PROMO_LOCATION))
+        if (_locationManager != null && _locationManager.IsLocationReady(CROSS_PROMO_LOCATION))
         {
             LogEvent("cp_button_Imp", null);
             LogEvent(SceneName + "_cp_button_Imp", null);
@@ -48,7 +48,7 @@ public class CrossPromoButton : MonoBehaviour
             return;
         }
 
-        if (!CrossPromoBtn.activeSelf && _locationManager.IsLocationReady(CROSS_PROMO_LOCATION))
+        if (!CrossPromoBtn.activeSelf && _locationManager != null && _locationManager.IsLocationReady(CROSS_PROMO_LOCATION))
         {
             CrossPromoBtn.SetActive(true);
         }
@@ -78,7 +78,7 @@ public class CrossPromoButton : MonoBehaviour
         if (isClicked)
             return;
 
-        if (!CrossPromoBtn.activeSelf)
+        if (!CrossPromoBtn.activeSelf || _locationManager == null)
         {
             return;
         }
