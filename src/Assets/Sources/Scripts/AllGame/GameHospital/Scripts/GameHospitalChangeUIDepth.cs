@@ -11,7 +11,7 @@ public class GameHospitalChangeUIDepth : MonoBehaviour {
 	void Start () {
 		if(targetUIWidgets.Length == 0)
 		{
-			targetUIWidgets=new UISprite[1];
+			targetUIWidgets=new UIWidget[1];
 			targetUIWidgets[0]=transform.GetComponent<UIWidget>();
 			targetUIDepths=new int[1];
 			targetUIDepths[0]=targetUIWidgets[0].depth+10;
