@@ -80,7 +80,8 @@ public class GameWalkController : MonoBehaviour
 			mCharacterController.Move(mMoveDirection * Time.deltaTime * mMoveSpeed );
 			
 			//角色到达目的地
-			if(Vector3.SqrMagnitude(mTargetPosition - mCharacterRootTrans.position) < 0.001f )
+			if(Vector3.SqrMagnitude(mTargetPosition - mCharacterRootTrans.position) < 0.001f 
+				|| Vector3.Dot(mTargetPosition - mCharacterRootTrans.position, mMoveDirection) <= 0f )
 			{
 				this.mMoveStatus = MoveStatus.MoveEnd;
 			}
