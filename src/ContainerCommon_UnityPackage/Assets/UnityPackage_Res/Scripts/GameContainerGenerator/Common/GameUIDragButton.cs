@@ -122,11 +122,11 @@ public class GameUIDragButton : MonoBehaviour
 				mButtonData = value;
 				GameUIDragButtonStyleData buttonData = mButtonData.UIStyleData as GameUIDragButtonStyleData;
 				{
-					iconSprite.spriteName = buttonData.itemSpriteName;
+					IconSprite.spriteName = buttonData.itemSpriteName;
 				}
 				
 				if(pixelSnap)
-					iconSprite.MakePixelPerfect();
+					IconSprite.MakePixelPerfect();
 			}
 	}
 	
