@@ -58,7 +58,7 @@ public class GameUnlockItemController : MonoBehaviour {
 			effect.transform.localScale = Vector3.one;
 		}
 		
-		ParticleSystem	unlockEffect = this.gameObject.GetComponentInChildren<ParticleSystem>();
+		ParticleSystem	unlockEffect = (effect != null) ? effect.GetComponentInChildren<ParticleSystem>() : null;
 		if(unlockEffect == null)
 		{
 			Debug.LogWarning("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
