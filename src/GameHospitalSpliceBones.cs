@@ -13,6 +13,7 @@ public class GameHospitalSpliceBones : MonoBehaviour
 	private Camera mMainCamera;
 	private Vector3 mRecordPosVec;
 	private bool mIsComplete;
+	private bool mIsDragged;
 	private UISprite selfSprite;
 
 	public Collider targetBoneShieldCollider;
@@ -72,6 +73,11 @@ public class GameHospitalSpliceBones : MonoBehaviour
 			selfChangeUIDepth.ChangeUIDepth(true);
 			ActiveCloseButtons(false);
 			transform.position = transform.TransformPoint(Vector3.up*40.0f); 
+			mIsDragged = false;
+		}
+		else if(!mIsDragged)
+		{
+			OnDragItemEnd(pObj);
 		}
 	}
 	
@@ -81,6 +87,7 @@ public class GameHospitalSpliceBones : MonoBehaviour
 		{
 			return;
 		}
+		mIsDragged = true;
 		Vector3 downVec = transform.TransformPoint (new Vector3 (0.0f, 0.0f, -2.0f));
 		Vector3 upVec = transform.TransformPoint (new Vector3 (0.0f, 0.0f, 2.0f));
 
