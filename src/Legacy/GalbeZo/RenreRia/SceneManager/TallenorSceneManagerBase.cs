@@ -91,19 +91,19 @@ namespace RenreRia.SceneManagement
 					// Background
 					if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.Background))
 					{
-						RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.Background);
+						mHidedSceneElementTypes &= ~SceneElementType.Background;
 						StartCoroutine(BackgroundTransition(true));
 					}
 					// Content
 					if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.Content))
 					{
-						RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.Content);
+						mHidedSceneElementTypes &= ~SceneElementType.Content;
 						StartCoroutine(ContentTransition(true));
 					}
 					// UI
 					if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.UI))
 					{
-						RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.UI);
+						mHidedSceneElementTypes &= ~SceneElementType.UI;
 						StartCoroutine(UITransition(true));
 					}
 				}
@@ -133,20 +133,20 @@ namespace RenreRia.SceneManagement
 						// Background
 						if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.Background))
 						{
-							RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.Background);
+							mShowedSceneElementTypes &= ~SceneElementType.Background;
 							StartCoroutine(BackgroundTransition(false));
 						}
 						// Content
 						if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.Content))
 						{
-							RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.Content);
+							mShowedSceneElementTypes &= ~SceneElementType.Content;
 							StartCoroutine(ContentTransition(false));
 						}
 					}
 					// UI
 					if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.UI))
 					{
-						RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.UI);
+						mShowedSceneElementTypes &= ~SceneElementType.UI;
 						StartCoroutine(UITransition(false));
 					}
 				}
@@ -198,7 +198,7 @@ namespace RenreRia.SceneManagement
 		
 		protected virtual void Clean()
 		{
-			if (mSceneStatus != SceneStatus.SceneEnd)
+			if (mSceneStatus > SceneStatus.SceneInit && mSceneStatus != SceneStatus.SceneEnd)
 			{
 				// normal scene exit
 				IsSceneRetained = false;
@@ -395,7 +395,7 @@ namespace RenreRia.SceneManagement
 				mUiRootTrans = null;
 			}
 			
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.UI);
+			mOwnedSceneElementTypes &= ~SceneElementType.UI;
 		}
 		
 		protected virtual IEnumerator UITransition(bool pShow)
@@ -419,7 +419,7 @@ namespace RenreRia.SceneManagement
 		
 		protected virtual void CleanContent()
 		{
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.Content);
+			mOwnedSceneElementTypes &= ~SceneElementType.Content;
 		}
 		
 		protected virtual IEnumerator ContentTransition(bool pShow)
@@ -451,7 +451,7 @@ namespace RenreRia.SceneManagement
 				mBackgroundRootTrans.GetComponent<Collider>().enabled = false;
 			}
 			
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.Background);
+			mOwnedSceneElementTypes &= ~SceneElementType.Background;
 		}
 		
 		protected virtual IEnumerator BackgroundTransition(bool pShow)
