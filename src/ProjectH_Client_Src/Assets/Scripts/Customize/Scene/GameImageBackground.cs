@@ -73,6 +73,7 @@ internal class SceneImageBackground {
 		// 清理贴图资源
 		CleanBackground();
 		mIsCleaned = false;
+		mLoadVersion++;
 
 		// 切换链接的贴图资源
 		mLinkedAssetDataNode = pAssetDataNode;
@@ -100,6 +101,7 @@ internal class SceneImageBackground {
 
 	// 加载背景贴图
 	private IEnumerator LoadBackgroundTexture() {
+		int loadVersion = mLoadVersion;
 		if (mLinkedAssetDataNode == null) {
 			yield break;
 		}
@@ -112,7 +114,7 @@ internal class SceneImageBackground {
 			yield return new WaitForEndOfFrame();
 		}
 
-		if (!mIsCleaned) {
+		if (!mIsCleaned && loadVersion == mLoadVersion) {
 			UpdateBackgroundTexture();
 		}
 		GameMainController.SharedController.RequestCleanAssets();
@@ -149,5 +151,8 @@ internal class SceneImageBackground {
 
 	// 标记背景是否已经被清除
 	private bool mIsCleaned;
+
+	// 当前加载请求的序号
+	private int mLoadVersion;
 	#endregion /* Instance Variables */
 }
