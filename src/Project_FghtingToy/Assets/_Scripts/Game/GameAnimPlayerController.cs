@@ -113,6 +113,7 @@ public class GameAnimPlayerController : MonoBehaviour {
 	public void StopCharacterAnim()
 	{
 		mIsNeedLoop=false;
+		StopCoroutine("AutoPlayAnims");
 		mCharacterAnimation.Stop();
 		StopTargetAudio();
 	}
@@ -132,7 +133,17 @@ public class GameAnimPlayerController : MonoBehaviour {
 		//非静止类动作初始化播放
 		if(mData.GameSceneAnimDatas(pEndType)!=null)
 		{
-			PlayCharacterAnim(pEndType,WrapMode.Loop);
+			GameSceneSimpleAnimData pEndAnimData=mData.GameSceneAnimDatas(pEndType);
+			string pEndAnimName=pEndAnimData.TargetAnimName;
+			mCharacterAnimation[pEndAnimName].wrapMode=WrapMode.Loop;
+			mCharacterAnimation.CrossFade (pEndAnimName, 0.1f);
+			PlayAnimTargetAudio(pEndAnimData.TargetAudionName);
+			if(mCurAnimName!=string.Empty &&mCurAnimName!=pEndAnimName)
+			{
+				mCharacterAnimation[mCurAnimName].wrapMode=WrapMode.Once;
+				mCharacterAnimation.Rewind(mCurAnimName);
+			}
+			mCurAnimName=pEndAnimName;
 		}
 		//动作队列获取
 		if(mData.GameScenePlayerAnimDatas(pEndType)==null)
@@ -222,8 +233,14 @@ public class GameAnimPlayerController : MonoBehaviour {
 	public void PlayCharacterAnimListToList(GameCharacterAnimType pFirstList,GameCharacterAnimType pEndList)
 	{
 		mIsNeedLoop=true;
-		StartCoroutine(PlayListAnims(pFirstList,pEndList));
+		if(mListAnimsCoroutine!=null)
+		{
+			StopCoroutine(mListAnimsCoroutine);
+		}
+		mListAnimsCoroutine=StartCoroutine(PlayListAnims(pFirstList,pEndList));
 	}
+
+	private Coroutine mListAnimsCoroutine;
 
 	private IEnumerator PlayListAnims(GameCharacterAnimType pFirstListAnim,GameCharacterAnimType pEndListAnim)
 	{
