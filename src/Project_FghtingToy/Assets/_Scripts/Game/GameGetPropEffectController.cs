@@ -74,6 +74,7 @@ public class GameGetPropEffectController : MonoBehaviour {
 	/// </summary>
 	public void StopChangeEffect()
 	{
+		StopAllCoroutines();
 		string pTempColorName=GetColorPropertyNameId();
 		Color pTempColor=mTargetMaterial.GetColor(pTempColorName);
 		pTempColor.a=0f;
