@@ -1256,7 +1256,7 @@ public class GameFeedIndoorSceneManager : GameFeedSceneManagerBase
     
     protected override void OnFeedPromptWillHide (GameFeedCategory pCategory)
     {
-        base.OnFeedPromptWillShow (pCategory);
+        base.OnFeedPromptWillHide (pCategory);
         
         if(pCategory == GameFeedCategory.Sleep && mSleepTipsController != null)
         {
