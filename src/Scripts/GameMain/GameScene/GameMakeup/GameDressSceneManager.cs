@@ -937,7 +937,7 @@ public class GameDressSceneManager : GameSceneManagerBase
             pUIPanel.clipOffset = Vector2.zero;
             if (pUICategoryData.IsNew) {
                 int lines = (availableIconItemDatas.Count + uiGrid.maxPerLine - 1) / uiGrid.maxPerLine;
-                float cellTotalHeight = lines * uiGrid.cellHeight * lines;
+                float cellTotalHeight = lines * uiGrid.cellHeight;
                 pUIPanel.transform.localPosition += new Vector3(0f, cellTotalHeight, 0f);
                 pUIPanel.clipOffset -= new Vector2(0f, cellTotalHeight);
             }
@@ -1070,6 +1070,7 @@ public class GameDressSceneManager : GameSceneManagerBase
         GameDressMainCategory[] mainCategoies = mData.DressCategoryStepOrders;
         for (int categoryIdx = 0; categoryIdx < mainCategoies.Length; categoryIdx++)
         {
+            if (mDressUICategoryStepDatas[categoryIdx] == null) { continue; }
             List<string> subCategoryNames = new List<string>(mData.DressUISubCategoryInfos(mData.DressCategoryStepOrders[categoryIdx]).Values);
             foreach (string subCategoryName in subCategoryNames)
             {
