@@ -140,7 +140,7 @@ public class GameMainSceneManager : GameSceneManagerBase
 			   uiButton.buttonId == GameButtonId.Main_TermsOfuse)
 			{
 				var pos = uiButton.transform.localPosition;
-				float posX = Mathf.Abs(pos.x) * 19f *0.2f;
+				float posX = Mathf.Abs(pos.x) * 19f /20f;
 				if(pos.x>0)
 				{
 					pos.x = posX;
