@@ -156,7 +156,7 @@ namespace RenreRia.GlobalCommon
         public static GameObject PickObjectFromViewport(Camera pCamera, Vector2 pViewportPos, int layerMask = -5)
         {
             RaycastHit tmpRaycastHit;
-            if (Physics.Raycast(pCamera.ViewportPointToRay(pViewportPos), out tmpRaycastHit, Mathf.Infinity, pCamera.cullingMask))
+            if (Physics.Raycast(pCamera.ViewportPointToRay(pViewportPos), out tmpRaycastHit, Mathf.Infinity, layerMask))
             {
                 return tmpRaycastHit.collider.gameObject;
             }
