@@ -24,6 +24,7 @@ namespace RenreRia.GlobalCommon
         }
         
         private GameUIPanelStatus mPanelStatus = GameUIPanelStatus.Hide;
+        private Coroutine mTransitionCoroutine;
 
         private void OnAppeared()
         {
@@ -71,7 +72,7 @@ namespace RenreRia.GlobalCommon
                         if (appearCoroutneFunc != null)
                         {
                             mPanelStatus = GameUIPanelStatus.Appear;
-                            StartCoroutine(appearCoroutneFunc(0, OnAppeared));
+                            mTransitionCoroutine = StartCoroutine(appearCoroutneFunc(0, OnAppeared));
                         }
                         else
                         {
@@ -85,6 +86,7 @@ namespace RenreRia.GlobalCommon
                 case GameUIPanelStatus.Appear:
                     break;
                 case GameUIPanelStatus.Disappear:
+                    if (mTransitionCoroutine != null) StopCoroutine(mTransitionCoroutine);
                     var tDisappearClipState =
                         GetComponent<Animation>() != null ? GetComponent<Animation>()[disappearAnimationClip] : null;
                     var tPercentageOfNormalizedTime = tDisappearClipState != null
@@ -101,7 +103,7 @@ namespace RenreRia.GlobalCommon
                         if (appearCoroutneFunc != null)
                         {
                             mPanelStatus = GameUIPanelStatus.Appear;
-                            StartCoroutine(appearCoroutneFunc(tPercentageOfNormalizedTime, OnAppeared));
+                            mTransitionCoroutine = StartCoroutine(appearCoroutneFunc(tPercentageOfNormalizedTime, OnAppeared));
                         }
                         else
                         {
@@ -122,6 +124,7 @@ namespace RenreRia.GlobalCommon
                     OnDisappeared();
                     break;
                 case GameUIPanelStatus.Appear:
+                    if (mTransitionCoroutine != null) StopCoroutine(mTransitionCoroutine);
                     var tAppearClipState =
                         GetComponent<Animation>() != null ? GetComponent<Animation>()[appearAnimationClip] : null;
                     var tPercentageOfNormalizedTime = tAppearClipState != null
@@ -138,7 +141,7 @@ namespace RenreRia.GlobalCommon
                         if (disappearCoroutneFunc != null)
                         {
                             mPanelStatus = GameUIPanelStatus.Disappear;
-                            StartCoroutine(disappearCoroutneFunc(tPercentageOfNormalizedTime, OnDisappeared));
+                            mTransitionCoroutine = StartCoroutine(disappearCoroutneFunc(tPercentageOfNormalizedTime, OnDisappeared));
                         }
                         else
                         {
@@ -158,7 +161,7 @@ namespace RenreRia.GlobalCommon
                         if (disappearCoroutneFunc != null)
                         {
                             mPanelStatus = GameUIPanelStatus.Disappear;
-                            StartCoroutine(disappearCoroutneFunc(0, OnDisappeared));
+                            mTransitionCoroutine = StartCoroutine(disappearCoroutneFunc(0, OnDisappeared));
                         }
                         else
                         {
