@@ -1246,7 +1246,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 				this.GetComponent<AudioSource>().loop = false;
 				return;
 			}
-			else
+			else if (pIsLooped)
 			{
 				this.GetComponent<AudioSource>().loop = true;
 				if (!this.GetComponent<AudioSource>().isPlaying && MusicIsOn)
