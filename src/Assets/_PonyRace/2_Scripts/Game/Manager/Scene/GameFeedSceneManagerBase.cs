@@ -798,7 +798,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
                 _effectObject.transform.localRotation = Quaternion.identity;
                 _effectObject.transform.localScale = Vector3.one;
             }
-            ParticleSystem unlockEffect = pIconItem.GetComponentInChildren<ParticleSystem>();
+            ParticleSystem unlockEffect = (_effectObject != null) ? _effectObject.GetComponentInChildren<ParticleSystem>() : null;
             if (unlockEffect == null) 
             {
                 Debug.LogWarning("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
