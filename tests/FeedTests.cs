@@ -225,7 +225,21 @@ public class FeedTests : GameTest
 		Assert.True(PonyAnimation.IsPlaying("play_04"));
 		Assert.NotEmpty(GameObject.FindObjectsOfType<GameFeedPopEffect>());
 		Host.SetTouches(Finger(tmpAbove, TouchPhase.Ended));
+		// taken up again while it goes away, it sprays on; let go, it goes and the pony's idle animation plays again
+		PonyHost.Frames(2);
+		Vector2 tmpAgain = PonyHost.ScreenPosition(tmpNozzle);
+		Host.SetTouches(Finger(tmpAgain, TouchPhase.Began));
+		PonyHost.Frames(1);
+		tmpAgain = PonyHost.ScreenPosition(tmpNozzle) + new Vector2(0f, 12f);
+		for (int i = 1; i <= 30; i++)
+		{
+			Host.SetTouches(Finger(tmpAgain, TouchPhase.Moved));
+			PonyHost.Frames(1);
+		}
+		Assert.True(tmpNozzle != null && tmpNozzle.GetComponentInChildren<ParticleSystem>().isPlaying, Errors("nozzle again"));
+		Host.SetTouches(Finger(tmpAgain, TouchPhase.Ended));
 		Assert.True(PonyHost.Until(() => GameObject.Find("home_nozzle(Clone)") == null, 5f));
+		Assert.True(PonyHost.Controller.SceneCharacterTrans.GetComponent<RenreRia.GlobalCommon.TallenorRoleIdleAnimationPlayer>().enabled);
 
 		// a tap on a pop reaches the scene, which hands it to the pop: its feeling flies to the slider
 		PonyHost.Seconds(1f);
