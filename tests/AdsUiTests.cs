@@ -490,6 +490,23 @@ public class AdsUiTests : GameTest, IDisposable
 		Seconds(1.5f);
 		Assert.Equal(8, ShownWidth(tDisplay));
 		Assert.Equal(new[] { 24 }, tIcons);
+
+		// online again, the main app's image that failed once is fetched at the next turn
+		Fresh();
+		NewRun(null);
+		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		string tMainIndex = new Uri(ServeIndex(tServer, "main", "2026-03-01 10:00:00", 8)).LocalPath;
+		File.WriteAllText(tMainIndex, File.ReadAllText(tMainIndex).Replace("\"main_app_id\":0", "\"main_app_id\":1"));
+		string tMainImage = Path.Combine(tServer, "main_app0.png");
+		File.Move(tMainImage, tMainImage + ".away");
+		tDisplay = CommonUi.BuildAdDisplay(null);
+		Frames(1);
+		TallenorAdController.InitAd("file://" + tMainIndex);
+		Seconds(1.5f);
+		Assert.Equal(0, ShownWidth(tDisplay));
+		File.Move(tMainImage + ".away", tMainImage);
+		Seconds(3f);
+		Assert.Equal(8, ShownWidth(tDisplay));
 		NoExceptions();
 	}
 
