@@ -1,4 +1,4 @@
-// Ads and common UI (issues 12, 16): TorvilorCommon's banner and interstitial, the Torvilor widgets (scene 1's layer tapped on the
+// Ads and common UI: TorvilorCommon's banner and interstitial, the Torvilor widgets (scene 1's layer tapped on the
 // running program), the claim-coin panel, the embedded ad rotation and the NGUI button widgets, each run as the engine or its caller runs it.
 using System;
 using System.Collections;

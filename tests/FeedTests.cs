@@ -4,7 +4,7 @@ using PonyExample;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The feeding jobs (issue 7): the home and the park feed scenes, power and feeling.</summary>
+/// <summary>The feeding jobs: the home and the park feed scenes, power and feeling.</summary>
 public class FeedTests : GameTest
 {
 	#region jobs

@@ -3,7 +3,7 @@ using PonyExample;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The race (issue 10): entered from the map with a fed pony, played with swipes and button taps.</summary>
+/// <summary>The race: entered from the map with a fed pony, played with swipes and button taps.</summary>
 public class RaceTests : GameTest
 {
 	static Transform Root { get { return GameObject.FindWithTag("Scene_Character_Root").transform; } }

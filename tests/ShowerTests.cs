@@ -1,4 +1,4 @@
-// Issue 9: the shower (spa) jobs, each from the program's start, entering from the map and washing the pony with touches.
+// The shower (spa) jobs, each from the program's start, entering from the map and washing the pony with touches.
 using System;
 using System.Linq;
 using PonyExample;

@@ -4,7 +4,7 @@ using PonyExample;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 11: scene locks, mini store, store scene and purchases; the photo scene and its screenshot.</summary>
+/// <summary>Scene locks, mini store, store scene and purchases; the photo scene and its screenshot.</summary>
 public class StorePhotoTests : GameTest
 {
 	const string PhotoIap = "com.torvilor.cocopony.unlockphoto";
