@@ -67,7 +67,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 1. banner and interstitial
+	#region banner and interstitial
 
 	[Fact]
 	public void BannerAndInterstitialShowUntilAdsAreBoughtAwayOrRedeemed()
@@ -151,7 +151,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 2. scene 1's Torvilor layer: menu, info dialog, buttons
+	#region scene 1's Torvilor layer: menu, info dialog, buttons
 
 	/// <summary>The program on pChannel up to the cover page.</summary>
 	static void Cover(string pChannel = "GOOGLE_PLAY")
@@ -307,7 +307,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 3. rewards
+	#region rewards
 
 	[Fact]
 	public void ClaimCoinPlaysTheRewardVideoAndReportsWhetherItWasWatched()
@@ -399,7 +399,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 4. text and effects
+	#region text and effects
 
 	[Fact]
 	public void TextSetterTakesItsTextFromTheTemplateAndTheBreathingEffectScales()
@@ -426,7 +426,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 5. embedded ad rotation
+	#region embedded ad rotation
 
 	/// <summary>An ad index (version 0.1) at pFolder/pName.json of apps with content image and icon PNGs of the given widths.</summary>
 	static string ServeIndex(string pFolder, string pName, string pTime, params int[] pWidths)
@@ -518,7 +518,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 	#endregion
 
-	#region 6. NGUI button widgets
+	#region NGUI button widgets
 
 	[Fact]
 	public void IdButtonsShowThePressAndReportTheirIdWhenClicked()
