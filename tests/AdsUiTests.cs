@@ -14,8 +14,6 @@ using Xunit;
 
 public class AdsUiTests : GameTest, IDisposable
 {
-	const float Dt = 1f / 30f;
-
 	public AdsUiTests()
 	{
 		NewRun("GOOGLE_PLAY");
@@ -38,15 +36,12 @@ public class AdsUiTests : GameTest, IDisposable
 		PonyHost.ResetStatics();
 	}
 
-	static void Frames(int pCount) { Host.RunFrames(pCount, Dt); }
-	static void Seconds(float pSeconds) { Host.RunSeconds(pSeconds, Dt); }
-
 	/// <summary>The mouse goes down (or up) on the object's screen spot under the NGUI camera; one frame.</summary>
 	static void Press(Camera pCam, GameObject pObj, bool pDown)
 	{
 		Host.MousePosition = pCam.WorldToScreenPoint(pObj.transform.position);
 		Host.SetMouseButton(0, pDown);
-		Frames(1);
+		PonyHost.Frames(1);
 	}
 
 	static void Tap(Camera pCam, GameObject pObj)
@@ -85,11 +80,11 @@ public class AdsUiTests : GameTest, IDisposable
 		GamePluginManager tPlugin = GamePluginManager.ShareManager;
 		string tNoAds = tPlugin.StoreProductBundleIdentifier(GameStoreProductId.RemoveAds);
 		tPlugin.StartCoroutine(tPlugin.StoreKitPurchaseProduct(tNoAds));
-		Frames(3);
+		PonyHost.Frames(3);
 		Assert.False(TorvilorCommon.IsAdsRemoved());
 		SdkStandIn.PurchasesPay = true;
 		tPlugin.StartCoroutine(tPlugin.StoreKitPurchaseProduct(tNoAds));
-		Frames(3);
+		PonyHost.Frames(3);
 		Assert.True(TorvilorCommon.IsAdsRemoved());
 		Assert.False(TorvilorCommon.IsAdsRealVisible());
 		SdkStandIn.Calls.Clear();
@@ -130,9 +125,9 @@ public class AdsUiTests : GameTest, IDisposable
 			tNgui.m_adsPosition = TorvilorCommon.AdsPosition.Top;
 			tNgui.transform.localPosition = new Vector3(0f, 320f, 0f);
 		});
-		Seconds(1f);
+		PonyHost.Seconds(1f);
 		TorvilorCommon.ShowAds(TorvilorCommon.AdsPosition.Top);
-		Seconds(1f);
+		PonyHost.Seconds(1f);
 		float tBanner = TorvilorCommon.GetAdsRealSize().y;
 		Assert.True(tBanner > 0f);
 		Assert.Equal(300f + tBanner, tSide.transform.localPosition.y, 2);
@@ -141,7 +136,7 @@ public class AdsUiTests : GameTest, IDisposable
 		Assert.Equal(320f + tBanner, tNgui.transform.localPosition.y, 2);
 
 		TorvilorCommon.HideAds();
-		Seconds(1f);
+		PonyHost.Seconds(1f);
 		Assert.Equal(300f, tSide.transform.localPosition.y, 2);
 		Assert.Equal(0f, tPanel.transform.localPosition.y, 2);
 		Assert.Equal(100f, ((RectTransform)tPanel.transform).sizeDelta.y, 2);
@@ -180,15 +175,15 @@ public class AdsUiTests : GameTest, IDisposable
 		Assert.False(tInfo.activeSelf);
 
 		PonyHost.Tap(PonyHost.Find("OpenCloseBtn"));
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.True(tMenu.Open);
 		Assert.True(tForParent.activeSelf);
 		Assert.Equal(-90f, tForParent.transform.localPosition.y, 2);
 		Assert.True(tInfo.activeSelf);
 		Assert.Equal(90f, tInfo.transform.localPosition.x, 2);
-		Seconds(4.5f);
+		PonyHost.Seconds(4.5f);
 		Assert.True(tMenu.Open);
-		Seconds(1f);
+		PonyHost.Seconds(1f);
 		Assert.False(tMenu.Open);
 		Assert.False(tForParent.activeSelf);
 		Assert.False(tInfo.activeSelf);
@@ -222,7 +217,7 @@ public class AdsUiTests : GameTest, IDisposable
 
 		// the redeem button goes to the redeem screen, whose code service refuses: nothing is unlocked, the dialog closes
 		PonyHost.Tap(PonyHost.Find("CdKey"));
-		Seconds(1f);
+		PonyHost.Seconds(1f);
 		Assert.Contains("RedeemCodeManager.Show(True)", SdkStandIn.Calls);
 		Assert.False(TorvilorCommon.IsPurchasedRedeem);
 		Assert.False(TorvilorCommon.IsAdsRemoved());
@@ -234,7 +229,7 @@ public class AdsUiTests : GameTest, IDisposable
 		{
 			TapMenu("Information");
 			PonyHost.Tap(PonyHost.Find(tName));
-			Seconds(1f);
+			PonyHost.Seconds(1f);
 		}
 		Assert.Contains("CallAction_Void(10,contact@torvilor.com|关于 彩虹梦幻小马!(安卓)的反馈 V1.0)", SdkStandIn.Calls);
 		Assert.Contains("PromptForRating(,," + CommonTemplate.Tem("HUAWEI").RATE_URL + ",False)", SdkStandIn.Calls);
@@ -250,7 +245,7 @@ public class AdsUiTests : GameTest, IDisposable
 		GameObject tStore = PonyHost.Find("Store");
 		Assert.True(tStore.activeSelf);
 		TorvilorCommon.SetInAppPurchased(StoreTemplate.Tem("FullVersion").IapId, true);
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.True(tStore == null);
 
 		// OPPO (no in-app store): the more-exciting button opens the SDK's page; the store button shows only while offline
@@ -261,7 +256,7 @@ public class AdsUiTests : GameTest, IDisposable
 		tStore = PonyHost.Find("Store");
 		Assert.True(tStore.activeSelf);
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.False(tStore.activeSelf);
 		NoExceptions();
 	}
@@ -271,14 +266,14 @@ public class AdsUiTests : GameTest, IDisposable
 	{
 		Cover();
 		GameObject tButton = GameObject.FindObjectOfType<TorvilorMoreGame>().m_childObject;
-		Seconds(0.6f);
+		PonyHost.Seconds(0.6f);
 		Assert.False(tButton.activeSelf);
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Seconds(0.6f);
+		PonyHost.Seconds(0.6f);
 		Assert.True(tButton.activeSelf);
 		Assert.NotEqual(0f, tButton.transform.localEulerAngles.z);
 		Assert.True(PonyHost.EnterFromMap(GameSceneId.Dressup));
-		Seconds(0.6f);
+		PonyHost.Seconds(0.6f);
 		Assert.False(tButton.activeSelf);
 		NoExceptions();
 	}
@@ -291,13 +286,13 @@ public class AdsUiTests : GameTest, IDisposable
 		Assert.False(tPromo.CrossPromoBtn.activeSelf);
 		// ready but offline: hidden, and a tap shows nothing
 		SdkStandIn.LoadLocation("BUTTON_PAGEABLE");
-		Frames(2);
+		PonyHost.Frames(2);
 		Assert.False(tPromo.CrossPromoBtn.activeSelf);
 		PonyHost.Tap(tPromo.gameObject);
 		Assert.DoesNotContain("ShowLocation(BUTTON_PAGEABLE)", SdkStandIn.Calls);
 
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Frames(2);
+		PonyHost.Frames(2);
 		Assert.True(tPromo.CrossPromoBtn.activeSelf);
 		PonyHost.Tap(tPromo.gameObject);
 		Assert.Contains("ShowLocation(BUTTON_PAGEABLE)", SdkStandIn.Calls);
@@ -315,28 +310,28 @@ public class AdsUiTests : GameTest, IDisposable
 		CommonUi.BuildCanvas();
 		var tResults = new List<int>();
 		ClaimCoinScriptEx tPanel = ClaimCoinManagerEx.Show(true, new Texture2D(64, 64), 50, r => tResults.Add(r));
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.True(tPanel.getBtn.gameObject.activeSelf);
 		Assert.Equal("+50", tPanel.countText.text);
 		Assert.Equal("Want more coins?", tPanel.coinText.text);
 
 		PonyHost.Tap(tPanel.getBtn.gameObject);
-		Frames(3);
+		PonyHost.Frames(3);
 		Assert.Contains("PlayGetFreeRewardVideo(claimCoinKey)", SdkStandIn.Calls);
 		Assert.Equal(new[] { 0 }, tResults);
 		SdkStandIn.RewardVideoReady = true;
 		PonyHost.Tap(tPanel.getBtn.gameObject);
-		Frames(3);
+		PonyHost.Frames(3);
 		Assert.Equal(new[] { 0, 1 }, tResults);
 		// a later video that is not watched grants nothing, although this key was unlocked once
 		SdkStandIn.RewardVideoReady = false;
 		PonyHost.Tap(tPanel.getBtn.gameObject);
-		Frames(3);
+		PonyHost.Frames(3);
 		Assert.Equal(new[] { 0, 1, 0 }, tResults);
 
-		Seconds(2.5f);
+		PonyHost.Seconds(2.5f);
 		PonyHost.Tap(tPanel.closeTextBtn.gameObject);
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.True(tPanel == null);
 		NoExceptions();
 	}
@@ -347,7 +342,7 @@ public class AdsUiTests : GameTest, IDisposable
 		SdkStandIn.ActionReplies[(int)TallenorMessage.SDK_ACT_GET_APP_CONFIG_PARAM] = "{\"ifButtShow\":true,\"buttCloseCountdown\":1}";
 		Canvas tCanvas = CommonUi.BuildCanvas();
 		TorvilorFiveStarRateScript tRate = CommonUi.BuildFiveStarRate(tCanvas.transform);
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.Equal(1f, tRate.transform.localScale.x, 3);
 
 		PonyHost.Tap(tRate.gameObject);
@@ -360,18 +355,18 @@ public class AdsUiTests : GameTest, IDisposable
 		// back at once: not rated yet; back after six seconds in the store: rated, and the panel goes
 		Host.Focus(false);
 		Host.Focus(true);
-		Frames(1);
+		PonyHost.Frames(1);
 		Assert.Equal(0, PlayerPrefs.GetInt("Is_Reviewed_Store", 0));
 		Assert.True(tRate != null);
 		PlayerPrefs.SetString("FiveStartRewardTime", DateTime.Now.AddSeconds(-6).ToString());
 		Host.Focus(true);
-		Frames(1);
+		PonyHost.Frames(1);
 		Assert.Equal(1, PlayerPrefs.GetInt("Is_Reviewed_Store", 0));
 		Assert.True(tRate == null);
 
 		// once rated, the panel does not show again
 		tRate = CommonUi.BuildFiveStarRate(tCanvas.transform);
-		Frames(2);
+		PonyHost.Frames(2);
 		Assert.True(tRate == null);
 		NoExceptions();
 	}
@@ -386,13 +381,13 @@ public class AdsUiTests : GameTest, IDisposable
 		tGold.AddGoldTween(100);
 		Assert.Equal(1 + 10, tGold.transform.childCount);
 		Assert.Equal(-200f, tGold.transform.GetChild(1).localPosition.y, 2);
-		Seconds(1.23f);
+		PonyHost.Seconds(1.23f);
 		foreach (Transform tCoin in tGold.transform)
 		{
 			if (tCoin.name == "From") continue;
 			Assert.True(Vector3.Distance(tTarget.position, tCoin.position) < 0.01f);
 		}
-		Seconds(0.2f);
+		PonyHost.Seconds(0.2f);
 		Assert.Equal(1, tGold.transform.childCount);
 		NoExceptions();
 	}
@@ -408,18 +403,18 @@ public class AdsUiTests : GameTest, IDisposable
 		TorvilorTextSetter tSetter = CommonUi.Ui("Title", tCanvas.transform, typeof(Text)).AddComponent<TorvilorTextSetter>();
 		tSetter.m_tempKey = "info:1";
 		TorvilorEffectRespiratory tEffect = CommonUi.Ui("Star", tCanvas.transform).AddComponent<TorvilorEffectRespiratory>();
-		Frames(1);
+		PonyHost.Frames(1);
 		Text tText = tSetter.GetComponent<Text>();
 		Assert.Equal("Information", tText.text);
 		tSetter.TempKey = "no such key";
 		Assert.Equal("Information", tText.text);
 
 		Assert.Equal(0.95f, tEffect.transform.localScale.x, 3);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(1.05f, tEffect.transform.localScale.x, 2);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(0.95f, tEffect.transform.localScale.x, 2);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(1.05f, tEffect.transform.localScale.x, 2);
 		NoExceptions();
 	}
@@ -464,14 +459,14 @@ public class AdsUiTests : GameTest, IDisposable
 
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		TallenorAdFadeDisplay tDisplay = CommonUi.BuildAdDisplay(null);
-		Frames(1);
+		PonyHost.Frames(1);
 		TallenorAdController.InitAd(tAdUrl);
 		TallenorAppShelfIconController.InitAd(tShelfUrl);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(8, ShownWidth(tDisplay));
-		Seconds(3f);
+		PonyHost.Seconds(3f);
 		Assert.Equal(16, ShownWidth(tDisplay));
-		Seconds(3f);
+		PonyHost.Seconds(3f);
 		Assert.Equal(8, ShownWidth(tDisplay));
 		Assert.Equal(new[] { 24, 32, 24 }, tIcons.GetRange(0, 3));
 		Assert.True(File.Exists(Path.Combine(tCache, "ads_.json")));
@@ -484,10 +479,10 @@ public class AdsUiTests : GameTest, IDisposable
 		tIcons.Clear();
 		TallenorAppShelfIconController.DisplayAdCoroutneFunc = t => ShowIcon(t, tIcons);
 		tDisplay = CommonUi.BuildAdDisplay(null);
-		Frames(1);
+		PonyHost.Frames(1);
 		TallenorAdController.InitAd(tAdUrl);
 		TallenorAppShelfIconController.InitAd(tShelfUrl);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(8, ShownWidth(tDisplay));
 		Assert.Equal(new[] { 24 }, tIcons);
 
@@ -500,12 +495,12 @@ public class AdsUiTests : GameTest, IDisposable
 		string tMainImage = Path.Combine(tServer, "main_app0.png");
 		File.Move(tMainImage, tMainImage + ".away");
 		tDisplay = CommonUi.BuildAdDisplay(null);
-		Frames(1);
+		PonyHost.Frames(1);
 		TallenorAdController.InitAd("file://" + tMainIndex);
-		Seconds(1.5f);
+		PonyHost.Seconds(1.5f);
 		Assert.Equal(0, ShownWidth(tDisplay));
 		File.Move(tMainImage + ".away", tMainImage);
-		Seconds(3f);
+		PonyHost.Seconds(3f);
 		Assert.Equal(8, ShownWidth(tDisplay));
 		NoExceptions();
 	}
@@ -533,7 +528,7 @@ public class AdsUiTests : GameTest, IDisposable
 		tStore.onWidgetClicked += b => tClicked.Add(((IGameUIButtonIdentifier)b).ButtonId);
 		tMusic.onWidgetPressed += (b, d) => b.Pressed = d;
 		tMusic.onWidgetClicked += b => { tClicked.Add(((IGameUIButtonIdentifier)b).ButtonId); tMusic.IsOn = !tMusic.IsOn; };
-		Frames(2);
+		PonyHost.Frames(2);
 		UISprite tStoreSprite = tStore.GetComponent<UISprite>(), tMusicSprite = tMusic.GetComponent<UISprite>();
 		Assert.Equal("btn_store", tStoreSprite.spriteName);
 
@@ -563,13 +558,13 @@ public class AdsUiTests : GameTest, IDisposable
 		TallenorUIScreenMask tMask = CommonUi.BuildScreenMask(tCam.transform.parent);
 		int tTaps = 0;
 		tMask.onMaskClicked += () => tTaps++;
-		Frames(1);
+		PonyHost.Frames(1);
 		// as GameSceneLockMask: collider on, fade to half black, a tap outside the popup reaches the callback
 		tMask.ColliderEnabled = true;
 		tMask.StartCoroutine(tMask.FadeMask(new Color(0f, 0f, 0f, 0.5f), 0.3f));
-		Seconds(0.15f);
+		PonyHost.Seconds(0.15f);
 		Assert.InRange(tMask.MaskColor.a, 0.1f, 0.4f);
-		Seconds(0.3f);
+		PonyHost.Seconds(0.3f);
 		Assert.Equal(0.5f, tMask.MaskColor.a, 3);
 		Tap(tCam, tMask.gameObject);
 		Assert.Equal(1, tTaps);
@@ -589,13 +584,13 @@ public class AdsUiTests : GameTest, IDisposable
 		tPanel.appearCoroutneFunc = (t, end) => Wait(0.5f * (1f - t), end);
 		tPanel.disappearCoroutneFunc = (t, end) => Wait(0.5f * (1f - t), end);
 		tPanel.Appear();
-		Seconds(0.25f);
+		PonyHost.Seconds(0.25f);
 		Assert.False(tPanel.IsShowed);
-		Seconds(0.5f);
+		PonyHost.Seconds(0.5f);
 		Assert.True(tPanel.IsShowed);
 		tPanel.Disappear();
 		Assert.False(tPanel.IsHided);
-		Seconds(0.6f);
+		PonyHost.Seconds(0.6f);
 		Assert.True(tPanel.IsHided);
 		Assert.Equal(new[] { "appeared", "disappeared", "appeared", "disappeared" }, tEvents);
 		NoExceptions();
