@@ -490,13 +490,14 @@ public class AdsUiTests : GameTest, IDisposable
 		Fresh();
 		NewRun(null);
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		string tMainIndex = new Uri(ServeIndex(tServer, "main", "2026-03-01 10:00:00", 8)).LocalPath;
+		string tMainUrl = ServeIndex(tServer, "main", "2026-03-01 10:00:00", 8);
+		string tMainIndex = new Uri(tMainUrl).LocalPath;
 		File.WriteAllText(tMainIndex, File.ReadAllText(tMainIndex).Replace("\"main_app_id\":0", "\"main_app_id\":1"));
 		string tMainImage = Path.Combine(tServer, "main_app0.png");
 		File.Move(tMainImage, tMainImage + ".away");
 		tDisplay = CommonUi.BuildAdDisplay(null);
 		PonyHost.Frames(1);
-		TallenorAdController.InitAd("file://" + tMainIndex);
+		TallenorAdController.InitAd(tMainUrl);
 		PonyHost.Seconds(1.5f);
 		Assert.Equal(0, ShownWidth(tDisplay));
 		File.Move(tMainImage + ".away", tMainImage);
