@@ -283,6 +283,8 @@ public class HospitalTests : GameTest
 		PonyHost.Tap(PonyHost.Find("Button_CloseCheckList"));
 		PonyHost.Seconds(0.6f);
 		Assert.False(List.IsCheckListShow);
+		Patient.GetComponent<GameAnimPlayerController>().PlayAnimationList(GameCharacterAnimType.Hospital_MessionAllComplete, AnimListPlayMode.OneByOneCycle);
+		Assert.True(Patient.GetComponent<Animation>().IsPlaying("cure_recovery"), "a list plays without a list-to-list call before it");
 
 		PonyHost.Back();
 		Assert.True(PonyHost.Until(() => PonyHost.ScenePlaying(GameSceneId.Main), 20f), "the back key leads to the map");

@@ -286,6 +286,7 @@ public class GameAnimPlayerController : MonoBehaviour {
 	public void PlayAnimationList(GameCharacterAnimType pAnimList,AnimListPlayMode pPlayMode)
 	{
 		mPlayMode=pPlayMode;
+		mIsNeedLoop=true;
 		StopCoroutine("PlaySingleListAnims");
 		StartCoroutine("PlaySingleListAnims",pAnimList);
 	}
